@@ -1,0 +1,2 @@
+public enum CPC_EAfterLoop { Continue, Stop }
+public enum CPC_ECurveType { EaseInAndOut, Linear, Custom }

@@ -1,0 +1,82 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class UIObjectManager : MonoSingleton<UIObjectManager>
+{
+    CanvasGroup fadeBgG;
+
+	public UIObjectManager() {}
+
+    void Start()
+    {
+        fadeBgG = this.gameObject.Parts().Get<CanvasGroup>("fadebg");
+    }
+
+    public IEnumerator AniOut(SpriteSheetGroupPlayer sp, bool DeleteAfterEnd = false)
+    {
+        yield return sp.Off();
+
+        if (DeleteAfterEnd)
+        {
+            Destroy(sp.gameObject);
+        }
+    }
+    public void Fade(float time = 0.5f, System.Action callback = null)
+    {
+        StartCoroutine(DoFade(time, callback));
+    }
+    public IEnumerator DoFade(float time = 0.5f, System.Action callback = null)
+    {
+        yield return DoFadeIn(time, callback);
+        yield return DoFadeOut(time);
+    }
+    public void FadeIn(float time = 0.5f, System.Action callback = null)
+    {
+        StartCoroutine(DoFadeIn(time, callback));
+    }
+    public IEnumerator DoFadeIn(float time = 0.5f, System.Action callback = null)
+    {
+        fadeBgG.gameObject.SetActive(true);
+        yield return LeapCanvasGroup(fadeBgG, fadeBgG.alpha, 1.0f, time);
+
+        if(callback != null){ callback(); }
+    }
+    public void FadeOut(float time = 0.5f, System.Action callback = null)
+    {
+        StartCoroutine(DoFadeOut(time, callback));
+    }
+    public IEnumerator DoFadeOut(float time = 0.5f, System.Action callback = null)
+    {
+        yield return LeapCanvasGroup(fadeBgG, fadeBgG.alpha, 0.0f, time);
+        if (callback != null) { callback(); }
+        
+        fadeBgG.gameObject.SetActive(false);
+    }
+
+    public IEnumerator LeapCanvasGroup(CanvasGroup cv, float from, float to, float time)
+    {
+        float t = 0.0f;
+        while (t < 1.0f)
+        {
+            t += (Time.deltaTime / time);
+            cv.alpha = Mathf.Lerp(from, to, t);
+            yield return null;
+        }
+
+        cv.alpha = to;
+    }
+
+
+    public IEnumerator LeapImgFill(Image guage, float from, float to, float LeapTime)
+    {
+        float time = 0.0f;
+        while (time < 1.0f)
+        {
+            time += (Time.deltaTime / LeapTime);
+            guage.fillAmount = Mathf.Lerp(from, to, time);
+            yield return null;
+        }
+        guage.fillAmount = to;
+    }
+}

@@ -1,0 +1,6 @@
+public enum eSoundType {
+    SE,
+    BGM,
+    AMB,
+    MAX
+}
