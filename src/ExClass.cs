@@ -9,7 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using static GlobalEnum;
+using GlobalEnum;
 
 public static class ExClass
 {

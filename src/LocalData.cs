@@ -2,7 +2,7 @@
  * Exposes the shared CommonData and MonsterData assets through a scene singleton.
  */
 using UnityEngine;
-using static GlobalEnum;
+using GlobalEnum;
 
 public class LocalData : MonoSingleton<LocalData>
 {

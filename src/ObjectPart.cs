@@ -73,6 +73,12 @@ public class ObjectPart : MonoBehaviour
         return null;
     }
 
+    public T Get<T>(string key)
+    {
+        var g = Get(key);
+        return g == null ? default(T) : g.GetComponent<T>();
+    }
+
     public void Add(string key, GameObject g)
     {
         MyDictionaryEntry e = new MyDictionaryEntry();

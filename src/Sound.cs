@@ -4,7 +4,7 @@
  * its integer id for the core methods. Music is loaded only when a different track is requested.
  */
 using UnityEngine;
-using static GlobalEnum;
+using GlobalEnum;
 
 public class Sound : SoundCore<Sound>
 {

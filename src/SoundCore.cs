@@ -138,14 +138,14 @@ public class SoundCore<T> : MonoSingleton<T> where T : MonoBehaviour
 
     public int FindSoundKeyByName(string fileName)
     {
-        for(int i = 0; i < loadResouces.Count; i++)
+        foreach(var entry in loadResouces)
         {
-            SoundData data = loadResouces[i];
+            SoundData data = entry.Value;
             if(data != null)
             {
                 if(data.data.name == fileName)
                 {
-                    return i;
+                    return entry.Key;
                 }
             }
         }
