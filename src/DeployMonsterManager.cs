@@ -80,6 +80,7 @@ public class DeployMonsterManager : MonoSingleton<DeployMonsterManager>
         icetext = MonoSingleton<UI_Manager>.Instance.gameObject.Parts().Get<TMPro.TextMeshProUGUI>("icetext");
         ice = MonoSingleton<UI_Manager>.Instance.gameObject.Parts().Get("ice");
         icecount = MonoSingleton<UI_Manager>.Instance.gameObject.Parts().Get<UnityEngine.UI.Image>("icecount");
+        MonoSingleton<UI_Manager>.Instance.gameObject.Parts().Get<CommonButton>("deploy_btn").pointerDownAction = DeployMonster;
         monData = MonoSingleton<LocalData>.Instance.monsterData.monsterList.ToList();
         // Ice button: after the alert's first action and a finished ad, adds maxCount * 10 (60)
         // ice, which is ten pins.

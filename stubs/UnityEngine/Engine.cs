@@ -272,6 +272,7 @@ namespace UnityEngine
             foreach (var child in g.transform.children.ToList()) DestroyTree(child.gameObject);
             foreach (var c in g.components.ToList())
             {
+                if (c is MonoBehaviour m) StopCoroutines(m);
                 if (c is Behaviour b && b.awoken) Send(b, "OnDestroy");
                 c.destroyed = true;
             }
@@ -443,6 +444,22 @@ namespace UnityEngine
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
             if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || t.IsGenericType) return false;
             return t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsValueType || typeof(Object).IsAssignableFrom(t) || t.IsDefined(typeof(SerializableAttribute), false);
+        }
+
+        /// <summary>Serialized lists, arrays, strings and [Serializable] classes are never null, as
+        /// the engine's deserializer leaves them.</summary>
+        internal static object InitSerialized(object target, int depth)
+        {
+            foreach (var f in SerializedFields(target.GetType()))
+            {
+                if (f.GetValue(target) != null || typeof(Object).IsAssignableFrom(f.FieldType)) continue;
+                var t = f.FieldType;
+                if (t == typeof(string)) f.SetValue(target, string.Empty);
+                else if (t.IsArray) f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
+                else if (t.IsGenericType) f.SetValue(target, Activator.CreateInstance(t));
+                else if (!t.IsValueType && depth < 7) f.SetValue(target, InitSerialized(Activator.CreateInstance(t, true), depth + 1));
+            }
+            return target;
         }
 
         static void CopyFields(object from, object to, Dictionary<Object, Object> map)

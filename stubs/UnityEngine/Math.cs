@@ -231,6 +231,7 @@ namespace UnityEngine
     public class AnimationCurve
     {
         public Keyframe[] keys;
+        public AnimationCurve() : this(new Keyframe[0]) { }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 
         public float Evaluate(float time)

@@ -128,6 +128,7 @@ namespace UnityEngine
         internal Component AddComponentCore(Type type)
         {
             var c = (Component)Activator.CreateInstance(type, true);
+            Engine.InitSerialized(c, 0);
             c.go = this;
             components.Add(c);
             return c;
@@ -236,7 +237,7 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)Activator.CreateInstance(typeof(T), true); }
+        public static T CreateInstance<T>() where T : ScriptableObject { return (T)Engine.InitSerialized(Activator.CreateInstance(typeof(T), true), 0); }
     }
 
     [AttributeUsage(AttributeTargets.Field)]

@@ -18,7 +18,8 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
+        [UnityEngine.SerializeField] float fillAmount_ = 1f;
+        public float fillAmount { get { return fillAmount_; } set { fillAmount_ = Mathf.Clamp01(value); } }
     }
 
     public class Text : Graphic

@@ -42,7 +42,7 @@ namespace UnityEngine
         public static void Log(object message) { Write(LogType.Log, "" + message); }
         public static void LogWarning(object message) { Write(LogType.Warning, "" + message); }
         public static void LogError(object message) { Write(LogType.Error, "" + message); }
-        public static void LogException(Exception e) { Write(LogType.Exception, e.GetType().Name + ": " + e.Message); }
+        public static void LogException(Exception e) { Write(LogType.Exception, e.GetType().Name + ": " + e.Message + (Environment.GetEnvironmentVariable("STANDIN_TRACE") != null ? "\n" + e.StackTrace : "")); }
     }
 
     public enum SystemLanguage { English = 10, Japanese = 22 }
