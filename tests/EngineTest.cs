@@ -14,6 +14,7 @@ public abstract class EngineTest : IDisposable
     protected EngineTest()
     {
         Engine.Reset();
+        Engine.Run(2.1f); // an earlier test's static click delay (CommonButton.Delay) runs out
         Application.persistentDataPath = SaveFolder;
         Application.systemLanguage = SystemLanguage.English;
         Console.SetOut(output);
