@@ -53,7 +53,7 @@ public static class Player
             case "wait": Engine.Run(F(w[1])); break;
             case "tap":
                 var button = Find(w[1]) ?? throw new ArgumentException("no active button " + w[1]);
-                Engine.PointerDown(Input.mousePosition.x, Input.mousePosition.y, button);
+                Engine.PointerDown(540, 960, button); // the screen centre: its ray meets no piece off the camera's axis
                 Engine.Step();
                 Engine.PointerUp();
                 Engine.Step();
@@ -97,11 +97,14 @@ public static class Player
         var live = Engine.LiveObjects().ToList();
         o.WriteLine("scene: " + Engine.ActiveScene);
         o.WriteLine("panels: " + string.Join(", ", live.Where(g => g.GetComponent<UI_ManagerCore>() != null).Select(g => g.name)));
-        foreach (var g in live)
+        foreach (var g in live.Where(g => g.GetComponentInParent<RankingContent>() == null))
         {
             var text = g.GetComponent<TextMeshProUGUI>()?.text ?? g.GetComponent<Text>()?.text ?? g.GetComponent<InputField>()?.text;
             if (!string.IsNullOrEmpty(text)) o.WriteLine("text " + g.name + ": " + text.Replace("\n", "\\n"));
         }
+        foreach (var row in live.Select(g => g.GetComponent<RankingContent>()).Where(r => r != null))
+            o.WriteLine("ranking row: " + row.Get<TextMeshProUGUI>("rank").text + " | " + row.Get<Text>("name").text + " | " + row.Get<TextMeshProUGUI>("score").text
+                + string.Concat(new[] { "icon1", "icon2", "icon3", "mybg" }.Where(k => row.Get(k).activeSelf).Select(k => " | " + k)));
         o.WriteLine("buttons: " + string.Join(", ", live.Where(g => g.GetComponent<CommonButton>() != null).Select(g => g.name)));
         var ui = live.FirstOrDefault(g => g.GetComponent<UI_Manager>() != null)?.GetComponent<ObjectPart>();
         if (ui != null)

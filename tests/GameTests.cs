@@ -76,6 +76,7 @@ public class GameTests : PlayerTest
         Assert.Single(Output.Split('\n'), l => l.StartsWith("[audio] se playerlevelup"));
 
         Manager.ResetGame();
+        Engine.Step();
         Until(Prepared);
         Do("tap config", "tap exit", "wait 1.1", "tap yes", "wait 1.1", "tap no");
         Until(() => Engine.ActiveScene == "Lobby");
