@@ -75,9 +75,6 @@ public class GameTests : PlayerTest
         Assert.Equal(Manager.CurrentScore, saved.maxScore);
         Assert.Single(Output.Split('\n'), l => l.StartsWith("[audio] se playerlevelup"));
 
-        Manager.ResetGame();
-        Engine.Step();
-        Until(Prepared);
         Do("tap config", "tap exit", "wait 1.1", "tap yes", "wait 1.1", "tap no");
         Until(() => Engine.ActiveScene == "Lobby");
         Engine.Run(2.5f);
