@@ -68,6 +68,39 @@ public class LaunchAndLobbyTests : PlayerTest
     }
 
     [Fact]
+    public void J23_a_second_alert_waits_for_the_first_and_no_shows_only_with_a_no_action()
+    {
+        ToLobby();
+        var ui = MonoSingleton<GlobalUi>.Instance;
+        string said = "";
+        ui.ShowAlert("first", "one", () => said += "yes1", () => said += "no1");
+        ui.ShowAlert("second", "two", () => said += "yes2");
+        Engine.Run(0.3f);
+        Assert.Contains("text desc: first", Player.Show());
+        Assert.Contains("yes, no", Player.Show());
+        Do("tap no", "wait 0.3");
+        Assert.Equal("no1", said);
+        Assert.Contains("text desc: second", Player.Show());
+        Assert.DoesNotContain("yes, no", Player.Show());
+        Do("wait 1", "tap yes", "wait 0.3");
+        Assert.Equal("no1yes2", said);
+        Assert.False(ui.IsAlerting());
+    }
+
+    [Fact]
+    public void J27_IsLoading_holds_until_the_scene_is_loaded()
+    {
+        ToLobby();
+        var scenes = MonoSingleton<ChangeSceneManager>.Instance;
+        scenes.LoadScene(GlobalEnum.SCENE.Game);
+        Assert.True(scenes.IsLoading);
+        Assert.Equal("Lobby", Engine.ActiveScene);
+        Engine.Step();
+        Assert.Equal("Game", Engine.ActiveScene);
+        Assert.False(scenes.IsLoading);
+    }
+
+    [Fact]
     public void J05_mumu_shows_the_store_promotion_and_yes_opens_the_store()
     {
         ToLobby();
