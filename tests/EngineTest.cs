@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -14,6 +16,7 @@ public abstract class EngineTest : IDisposable
     protected EngineTest()
     {
         Engine.Reset();
+        WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + ClosedPort()); // nothing leaves the machine
         Engine.Run(2.1f); // an earlier test's static click delay (CommonButton.Delay) runs out
         Application.persistentDataPath = SaveFolder;
         Application.systemLanguage = SystemLanguage.English;
@@ -21,6 +24,15 @@ public abstract class EngineTest : IDisposable
     }
 
     protected string Output { get { return output.ToString(); } }
+
+    protected static int ClosedPort()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
 
     protected static T Add<T>(string name = null) where T : Component
     {

@@ -9,7 +9,6 @@ using Xunit;
 public class RankingTests : PlayerTest
 {
     readonly RankingServer server = new RankingServer();
-    readonly IWebProxy proxy = WebRequest.DefaultWebProxy;
 
     public RankingTests() { ProxyTo(server.Port); }
 
@@ -17,7 +16,6 @@ public class RankingTests : PlayerTest
     {
         base.Dispose();
         server.Dispose();
-        WebRequest.DefaultWebProxy = proxy;
     }
 
     static void ProxyTo(int port) { WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port); }
@@ -73,15 +71,6 @@ public class RankingTests : PlayerTest
         probe.StartCoroutine(probe.Ask(query));
         Until(() => probe.answer == null, 15);
         return probe.answer;
-    }
-
-    static int ClosedPort()
-    {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
     }
 
     [Fact]
