@@ -66,7 +66,7 @@ namespace UnityEngine
         {
             foreach (var r in roots.Where(r => !r.asset).ToList()) DestroyNow(r);
             coroutines.Clear(); pendingStarts.Clear(); pendingDestroys.Clear(); sceneLoads.Clear();
-            Input.Clear();
+            Input.EndFrame();
             pressed = null;
             ActiveScene = string.Empty;
         }
@@ -124,7 +124,7 @@ namespace UnityEngine
         public static void PointerDown(float x, float y, GameObject target = null)
         {
             PointerMove(x, y);
-            Input.down = Input.held = true;
+            Input.down = true;
             pressed = target;
             if (target != null)
                 foreach (var h in target.GetComponents<EventSystems.IPointerDownHandler>())
@@ -134,7 +134,6 @@ namespace UnityEngine
         public static void PointerUp()
         {
             Input.up = true;
-            Input.held = false;
             var target = pressed;
             pressed = null;
             if (target != null && !target.destroyed)

@@ -31,7 +31,6 @@ namespace UnityEngine
         public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
         public static Vector3 one { get { return new Vector3(1, 1, 1); } }
         public static Vector3 up { get { return new Vector3(0, 1, 0); } }
-        public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
         public float sqrMagnitude { get { return x * x + y * y + z * z; } }
         public float magnitude { get { return (float)Math.Sqrt(sqrMagnitude); } }
         public Vector3 normalized { get { var m = magnitude; return m > 1e-5f ? this / m : zero; } }
@@ -169,7 +168,6 @@ namespace UnityEngine
         public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public Color(float r, float g, float b) : this(r, g, b, 1f) { }
         public static Color white { get { return new Color(1, 1, 1); } }
-        public static Color black { get { return new Color(0, 0, 0); } }
         public static Color green { get { return new Color(0, 1, 0); } }
         public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f); } }
         public static Color yellow { get { return new Color(1, 0.92156863f, 0.015686275f); } }
@@ -210,8 +208,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random rng = new System.Random();
-        public static void InitState(int seed) { rng = new System.Random(seed); }
+        static readonly System.Random rng = new System.Random();
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
         public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
     }

@@ -180,7 +180,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public bool CompareTag(string value) { return tag == value; }
 
         public static GameObject Find(string name)
         {
@@ -201,7 +200,6 @@ namespace UnityEngine
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
-        public bool CompareTag(string value) { return go.tag == value; }
     }
 
     public class Behaviour : Component
@@ -232,7 +230,6 @@ namespace UnityEngine
 
         public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class ScriptableObject : Object

@@ -42,7 +42,7 @@ namespace UnityEngine
         public static void Log(object message) { Write(LogType.Log, "" + message); }
         public static void LogWarning(object message) { Write(LogType.Warning, "" + message); }
         public static void LogError(object message) { Write(LogType.Error, "" + message); }
-        public static void LogException(Exception e) { Write(LogType.Exception, e.GetType().Name + ": " + e.Message + (Environment.GetEnvironmentVariable("STANDIN_TRACE") != null ? "\n" + e.StackTrace : "")); }
+        public static void LogException(Exception e) { Write(LogType.Exception, e.GetType().Name + ": " + e.Message); }
     }
 
     public enum SystemLanguage { English = 10, Japanese = 22 }
@@ -81,16 +81,14 @@ namespace UnityEngine
 
     public static class Input
     {
-        internal static bool down, up, held;
+        internal static bool down, up;
         internal static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
         public static Vector3 mousePosition { get; internal set; }
         public static Gyroscope gyro { get; } = new Gyroscope();
         public static bool GetMouseButtonDown(int button) { return button == 0 && down; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
-        public static bool GetMouseButton(int button) { return button == 0 && held; }
         public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
         internal static void EndFrame() { down = up = false; keys.Clear(); }
-        internal static void Clear() { EndFrame(); held = false; }
     }
 
     public sealed class Camera : Behaviour
@@ -261,8 +259,6 @@ namespace UnityEngine
         public string text { get; private set; }
         public string error { get; private set; }
     }
-
-    public class Texture : Object { }
 
     public sealed class Sprite : Object { }
 

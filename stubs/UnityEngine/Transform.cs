@@ -21,7 +21,6 @@ namespace UnityEngine
         public Vector3 localPosition { get { Check(); return localPosition_; } set { Check(); localPosition_ = value; } }
         public Quaternion localRotation { get { Check(); return localRotation_; } set { Check(); localRotation_ = value; } }
         public Vector3 localScale { get { Check(); return localScale_; } set { Check(); localScale_ = value; } }
-        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
         public Transform parent { get { return parent_; } set { SetParent(value, true); } }
         public Transform root { get { var t = this; while (t.parent_ != null) t = t.parent_; return t; } }
@@ -45,8 +44,6 @@ namespace UnityEngine
         {
             get { var s = localScale; return parent_ == null ? s : Vector3.Scale(parent_.lossyScale, s); }
         }
-
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -85,8 +82,6 @@ namespace UnityEngine
             if (!was && gameObject.Live) Engine.Activate(gameObject);
             else if (was && !gameObject.Live) Engine.Deactivate(gameObject);
         }
-
-        public Transform GetChild(int index) { return children[index]; }
 
         public Transform Find(string n)
         {
