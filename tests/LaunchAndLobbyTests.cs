@@ -20,13 +20,16 @@ public class LaunchAndLobbyTests : PlayerTest
     }
 
     [Fact]
-    public void J01_a_Lobby_started_without_managers_loads_Launch_first()
+    public void J01_a_Lobby_or_Game_started_without_managers_loads_Launch_first()
     {
-        Engine.Reset();
-        Engine.LoadScene("Lobby");
-        Until(() => Engine.ActiveScene == "Launch");
-        Until(() => Engine.ActiveScene == "Lobby");
-        Assert.NotNull(MonoSingleton<SystemInit>.Instance);
+        foreach (var scene in new[] { "Lobby", "Game" })
+        {
+            Engine.Reset();
+            Engine.LoadScene(scene);
+            Until(() => Engine.ActiveScene == "Launch");
+            Until(() => Engine.ActiveScene == "Lobby");
+            Assert.NotNull(MonoSingleton<SystemInit>.Instance);
+        }
     }
 
     [Fact]
