@@ -358,8 +358,7 @@ namespace UnityEngine
                 co.yieldFrame = frame;
                 if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
                 if (y is WaitForSeconds s) { co.resumeAt = Time.time + s.seconds; return; }
-                try { if (y is WaitUntil || y is Coroutine || y is AsyncOperation) { if (Ready(co, false)) continue; } }
-                catch (Exception e) { Debug.LogException(e); Finish(co); return; }
+                if ((y is Coroutine || y is AsyncOperation) && Ready(co, false)) continue;
                 return;
             }
         }
