@@ -326,15 +326,9 @@ namespace UnityEngine
                 if (co.done) continue;
                 bool ready;
                 try { ready = Ready(co, endOfFrame); }
-                catch (Exception e) { Debug.LogException(e); Finish(co); continue; }
+                catch (Exception e) { Debug.LogException(e); StopCoroutine(co); continue; }
                 if (ready) Advance(co);
             }
-        }
-
-        static void Finish(Coroutine co)
-        {
-            co.done = true;
-            coroutines.Remove(co);
         }
 
         /// <summary>Runs the routine up to its next yield that has to wait.</summary>
@@ -345,12 +339,12 @@ namespace UnityEngine
                 var top = co.stack.Peek();
                 bool more;
                 try { more = top.MoveNext(); }
-                catch (Exception e) { Debug.LogException(e); Finish(co); return; }
+                catch (Exception e) { Debug.LogException(e); StopCoroutine(co); return; }
                 if (co.done) return;
                 if (!more)
                 {
                     co.stack.Pop();
-                    if (co.stack.Count == 0) { Finish(co); return; }
+                    if (co.stack.Count == 0) { StopCoroutine(co); return; }
                     continue;
                 }
                 var y = top.Current;
