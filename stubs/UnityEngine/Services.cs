@@ -30,13 +30,9 @@ namespace UnityEngine
 
     public static class Debug
     {
-        /// <summary>Host hook: every log line, as it comes.</summary>
-        public static event Action<LogType, string> Logged;
-
         static void Write(LogType type, string text)
         {
             Console.WriteLine(type == LogType.Log ? "[log] " + text : "[" + type.ToString().ToLowerInvariant() + "] " + text);
-            Logged?.Invoke(type, text);
         }
 
         public static void Log(object message) { Write(LogType.Log, "" + message); }
@@ -249,7 +245,7 @@ namespace UnityEngine
                     using (var response = request.GetResponse())
                     using (var reader = new StreamReader(response.GetResponseStream())) text = reader.ReadToEnd();
                 }
-                catch (Exception e) { error = e.Message; text = string.Empty; }
+                catch (Exception) { text = string.Empty; }
                 System.Threading.Interlocked.Decrement(ref inFlight);
                 done = true;
             });
@@ -257,7 +253,6 @@ namespace UnityEngine
         public bool isDone { get { return done; } }
         public float progress { get { return done ? 1f : 0f; } }
         public string text { get; private set; }
-        public string error { get; private set; }
     }
 
     public sealed class Sprite : Object { }
