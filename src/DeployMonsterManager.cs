@@ -14,8 +14,8 @@ using System.Linq;
 public class DeployMonsterManager : MonoSingleton<DeployMonsterManager>
 {
     /// <summary>
-    /// True while a prepared piece may be deployed; DeployMonster and DragDrop's DelaySet clear it,
-    /// and NextMonster sets it again.
+    /// True while a prepared piece may be deployed; DeployMonster, ResetGame and DragDrop's
+    /// DelaySet clear it, and NextMonster sets it again.
     /// </summary>
     public bool isDeploAble;
     /// <summary>
@@ -112,7 +112,7 @@ public class DeployMonsterManager : MonoSingleton<DeployMonsterManager>
         });
         monsterList.Clear();
         playHighScoreSe = false;
-        isDeploAble = true;
+        isDeploAble = false;
         Height_ = 0;
         MaxHeight_ = 0;
         iceCount = (int_)0;

@@ -27,6 +27,7 @@ public class DragDrop : MonoBehaviour, IUpdatable
     /// </summary>
     private Vector3 offsetValue;
     private Vector3 positionOfScreen;
+    private Coroutine delaySet;
 
     private void Start()
     {
@@ -100,6 +101,13 @@ public class DragDrop : MonoBehaviour, IUpdatable
                     positionOfScreen = Camera.main.WorldToScreenPoint(getTarget.transform.position);
                     offsetValue = getTarget.transform.position - Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, positionOfScreen.z));
                     getTarget.velocity = Vector3.zero;
+                    isMouseDragging = true;
+                    // A piece grabbed again while it falls drops the wait of its first release, so
+                    // the next piece is asked for once.
+                    if (delaySet != null)
+                    {
+                        StopCoroutine(delaySet);
+                    }
                 }
             }
         }
@@ -111,7 +119,7 @@ public class DragDrop : MonoBehaviour, IUpdatable
             {
                 getTarget.velocity = Vector3.zero;
                 getTarget.freezeRotation = false;
-                StartCoroutine(DelaySet(getTarget));
+                delaySet = StartCoroutine(DelaySet(getTarget));
             }
         }
 

@@ -24,7 +24,7 @@ public class InternetStatus : MonoSingleton<InternetStatus> {
     }
 
     DateTime internetTime_;
-    long lastInitTime;
+    float lastInitTime;
 
     public DateTime internetTime {
         get {
@@ -59,16 +59,20 @@ public class InternetStatus : MonoSingleton<InternetStatus> {
     IEnumerator DoReInit() {
         if (!IsUseInternetTime_) {
             internetTime_ = DateTime.Now;
+            lastInitTime = Time.realtimeSinceStartup;
             isReady = false;
             IsUseInternetTime_ = false;
             yield return null;
 
             bool isUsingFreeServer = false;
             if (IsOnline) {
-                var freeTime = FreeServerDateTime;
+                // The servers are asked on a worker thread, so frames go on while they answer.
+                var freeTimeTask = System.Threading.Tasks.Task.Run(() => FreeServerDateTime);
+                yield return new WaitUntil(() => freeTimeTask.IsCompleted);
+                var freeTime = freeTimeTask.Result;
                 if (freeTime.HasValue) {
                     internetTime_ = freeTime.Value;
-                    lastInitTime = (long)Time.realtimeSinceStartup;
+                    lastInitTime = Time.realtimeSinceStartup;
                     IsUseInternetTime_ = true;
                     isUsingFreeServer = true;
                 }

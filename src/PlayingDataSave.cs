@@ -40,7 +40,6 @@ public class PlayingDataSave
 
         if (saveVersion < 1)
         {
-            currentLang = GlobalEnum.LANGUAGE.ENG;
             saveVersion = 1;
             tutorialStep = 0;
             bgm = 1;

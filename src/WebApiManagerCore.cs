@@ -156,13 +156,10 @@ public class WebApiManagerCore<TY> : MonoSingleton<TY> where TY : MonoBehaviour 
 
         byte[] sEncrypted = System.Convert.FromBase64String(sEncryptedString);
 
-        byte[] fromEncrypt = new byte[sEncrypted.Length];
-
         MemoryStream msDecrypt = new MemoryStream(sEncrypted);
         CryptoStream csDecrypt = new CryptoStream(msDecrypt, decryptor, CryptoStreamMode.Read);
-        csDecrypt.Read(fromEncrypt, 0, fromEncrypt.Length);
 
-        return System.Text.Encoding.UTF8.GetString(fromEncrypt);
+        return new StreamReader(csDecrypt, System.Text.Encoding.UTF8).ReadToEnd();
     }
 
     public static string EncryptRJ256(string prm_key, string prm_iv, string prm_text_to_encrypt) {

@@ -47,7 +47,7 @@ public struct int_
     {
         if (ReferenceEquals(null, obj)) return false;
         if (ReferenceEquals(this, obj)) return true;
-        return value.Equals((int)obj);
+        return value.Equals(obj is int_ ? (int)(int_)obj : obj);
     }
 
     public override int GetHashCode()
@@ -61,8 +61,8 @@ public struct float_
     readonly static float_ zero_ = new float_(0.0f);
     public static float_ ZERO { get { return zero_; } }
 
-    float v1;
-    float v2;
+    double v1;
+    double v2;
 
     public float_(float value)
     {
@@ -79,7 +79,7 @@ public struct float_
         }
         get
         {
-            return v1 + v2;
+            return (float)(v1 + v2);
         }
     }
 
@@ -102,7 +102,7 @@ public struct float_
     {
         if (ReferenceEquals(null, obj)) return false;
         if (ReferenceEquals(this, obj)) return true;
-        return value.Equals((float)obj);
+        return value.Equals(obj is float_ ? (float)(float_)obj : obj);
     }
 
     public override int GetHashCode()

@@ -27,6 +27,7 @@ public class GameTests : PlayerTest
         var old = Pieces;
         Manager.ResetGame();
         Engine.Step();
+        Manager.DeployMonster(); // refused while the three pieces drop
         Assert.All(old, p => Assert.False(p));
         Until(Prepared);
         Assert.Equal(3, Pieces.Count(p => p.gameObject.activeInHierarchy));
@@ -55,6 +56,12 @@ public class GameTests : PlayerTest
         Assert.Equal("stackobj", piece.tag);
         Assert.True(piece.transform.position.y > 0 && piece.transform.position.y < 4);
         Assert.Equal(1, Output.Split('\n').Count(l => l.StartsWith("[audio] se " + piece.GetComponent<Monster>().dropSound)) - DropSoundsBefore(piece));
+
+        Deploy();
+        Do("wait 0.3", "down 540 1600", "move 640 1600", "wait 1.5", "up");
+        Assert.InRange(Pieces.Single(p => p.tag == "dragobj").transform.position.x, 1f, 2.5f);
+        Until(Prepared);
+        Assert.Single(Manager.transform.Cast<Transform>(), c => !c.gameObject.activeSelf); // one next piece
     }
 
     static int DropSoundsBefore(Monster piece)

@@ -87,6 +87,10 @@ public class RankingTests : PlayerTest
         }
         ProxyTo(ClosedPort());
         Assert.Null(Ask("SELECT * from `TRankings` ORDER by score DESC LIMIT 50"));
+
+        var probe = new GameObject("probe").AddComponent<Probe>();
+        var iv = probe.RandomString();
+        Assert.Equal("{\"Status\":\"ok\"}", probe.DecryptRJ256(RankingServer.ClientKey, iv, Probe.EncryptRJ256(RankingServer.ClientKey, iv, "{\"Status\":\"ok\"}")));
     }
 
     [Fact]
@@ -119,15 +123,41 @@ public class RankingTests : PlayerTest
     }
 
     [Fact]
+    public void J21_frames_go_on_while_a_server_is_slow_to_tell_the_time()
+    {
+        var slow = new TcpListener(IPAddress.Loopback, 0);
+        slow.Start();
+        float asked = 0, answered = 0;
+        new System.Threading.Thread(() =>
+        {
+            using (var client = slow.AcceptTcpClient())
+            {
+                var stream = client.GetStream();
+                stream.Read(new byte[4096], 0, 4096);
+                asked = Time.realtimeSinceStartup;
+                System.Threading.Thread.Sleep(1000);
+                answered = Time.realtimeSinceStartup;
+                var head = System.Text.Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nDate: " + DateTime.UtcNow.ToString("r") + "\r\nContent-Length: 0\r\nConnection: close\r\n\r\n");
+                stream.Write(head, 0, head.Length);
+            }
+        }) { IsBackground = true }.Start();
+        ProxyTo(((IPEndPoint)slow.LocalEndpoint).Port);
+        try { Until(() => MonoSingleton<InternetStatus>.Instance && MonoSingleton<InternetStatus>.Instance.IsReady); }
+        finally { slow.Stop(); }
+        Assert.True(MonoSingleton<InternetStatus>.Instance.IsUseInternetTime);
+        Assert.InRange(answered - asked, 0.5f, 2f);
+    }
+
+    [Fact]
     public void J21_offline_the_local_time_is_used_and_no_score_is_sent()
     {
         ProxyTo(ClosedPort());
         Saved("Alice", 12);
         Until(() => Engine.ActiveScene == "Lobby");
         var status = MonoSingleton<InternetStatus>.Instance;
+        Engine.Run(5f);
         Assert.False(status.IsUseInternetTime);
-        // offline the clock is never re-based, so it runs ahead by the time since start-up
-        Assert.InRange((status.internetTime - DateTime.Now).TotalSeconds - Time.realtimeSinceStartup, -5, 5);
+        Assert.InRange((status.internetTime - DateTime.Now).TotalSeconds, -1, 1);
         Assert.Empty(Ranking.arrObject); // not asked at all: a failed ask would leave null
     }
 

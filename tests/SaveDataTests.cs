@@ -47,16 +47,17 @@ public class SaveDataTests : EngineTest
     }
 
     [Fact]
-    public void Texts_follow_the_saved_language_which_follows_the_system_for_an_existing_save()
+    public void Texts_follow_the_saved_language_which_follows_the_system_language()
     {
         Application.systemLanguage = SystemLanguage.Japanese;
         var first = Load();
-        Assert.Equal("Start", TextKey.start.Text());
+        Assert.Equal("スタート。", TextKey.start.Text());
+        Assert.Equal("名前を入力してください。", TextKey.enter_your_name.Text());
         first.Save();
         Object.DestroyImmediate(first.gameObject);
 
+        Application.systemLanguage = SystemLanguage.English;
         Load();
-        Assert.Equal("スタート。", TextKey.start.Text());
-        Assert.Equal("名前を入力してください。", TextKey.enter_your_name.Text());
+        Assert.Equal("Start", TextKey.start.Text());
     }
 }

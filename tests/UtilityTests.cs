@@ -70,6 +70,8 @@ public class UtilityTests : EngineTest
         Assert.Equal("42", i.ToString());
         i.value = 7;
         Assert.Equal(7, (int)i);
+        Assert.True(i.Equals((object)(int_)7));
+        Assert.Contains((float_)1.5f, new List<float_> { f });
 
         Assert.Equal("a☆b", "a☆b".Encode_B64().Decode_B64());
         Assert.Equal("YQ==", "a".Encode_B64());

@@ -87,9 +87,21 @@ namespace UnityEngine
             return condition();
         }
 
+        /// <summary>Most free pool workers seen: fewer free means work on another thread is running.</summary>
+        static int idleWorkers;
+
+        static bool WorkersBusy()
+        {
+            System.Threading.ThreadPool.GetAvailableThreads(out int free, out int _);
+            idleWorkers = Math.Max(idleWorkers, free);
+            return free < idleWorkers;
+        }
+
+        /// <summary>Runs one frame; while a request or other work on another thread runs, frames
+        /// keep real time, as on a device.</summary>
         public static void Step()
         {
-            if (WWW.inFlight > 0)
+            if (WWW.inFlight > 0 || WorkersBusy())
             {
                 var wait = lastFrameReal.AddSeconds(FrameStep) - DateTime.UtcNow;
                 if (wait > TimeSpan.Zero) System.Threading.Thread.Sleep(wait);
