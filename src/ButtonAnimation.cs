@@ -27,6 +27,10 @@ public class ButtonAnimation : MonoBehaviour
 	{
 		if (spriteSheet == null || img == null)
 		{
+			if (callback != null)
+			{
+				callback();
+			}
             return;
 		}
 		

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class ButtonGroup : MonoBehaviour
 {
-	private CommonButton[] evt; // button group list
+	private CommonButton[] evt = new CommonButton[0]; // button group list
 
 	[SerializeField]
 	private bool DoNotInitDefaultBtn;

@@ -219,12 +219,12 @@ public class CommonButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
 			return true;
 		}
 
-		clickGameObjectColorList.Where(x => x.gameObject != null & x.gameObject.activeInHierarchy).ToList().ForEach(y =>
+		clickGameObjectColorList.Where(x => x.gameObject != null && x.gameObject.activeInHierarchy).ToList().ForEach(y =>
 		{
 			y.GameObjectOn(animTime);
 		});
 
-		clickTextColorList.Where(x => x.gameObject != null & x.gameObject.activeInHierarchy).ToList().ForEach(y =>
+		clickTextColorList.Where(x => x.gameObject != null && x.gameObject.activeInHierarchy).ToList().ForEach(y =>
 		{
 			y.TextOn(animTime);
 		});

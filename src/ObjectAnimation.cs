@@ -140,6 +140,7 @@ public class ObjectAnimation : MonoBehaviour, IUIPlayableObject
     private void OnDisable()
     {
         StopAllCoroutines();
+        co = null;
     }
 
     private void Awake()
@@ -200,6 +201,7 @@ public class ObjectAnimation : MonoBehaviour, IUIPlayableObject
             if(forceBreak)
             {
                 forceBreak = false;
+                co = null;
                 yield break;
             }
 
@@ -241,7 +243,7 @@ public class ObjectAnimation : MonoBehaviour, IUIPlayableObject
         // = 1.
         float t2 = 1.0f;
         if (IsReverse) { t2 = 1.0f - t2; }
-        if (DoScale) { s = scale.Evaluate(t2); transform.localScale = new Vector3(s, s, s); }
+        if (DoScale) { s = scale.Evaluate(t2); transform.localScale = new Vector3(ScaleX ? s : bufferScale, ScaleY ? s : bufferScale, s); }
         if (DoFade) { f = fade.Evaluate(t2); CvG.alpha = f; }
         if (DoImgFill) { imgf = imgFill.Evaluate(t2); Img.fillAmount = imgf; }
         if (DoRotate) { transform.eulerAngles = Vector3.Lerp(BufferVec, rotateVector, rotateCurve.Evaluate(t2)); }
@@ -388,7 +390,7 @@ public class ObjectAnimation : MonoBehaviour, IUIPlayableObject
         float imgf = 0;
         float t = 1.0f;
         if (IsReverse) { t = 1.0f - t; }
-        if (DoScale) { s = scale.Evaluate(t); transform.localScale = new Vector3(s, s, s); }
+        if (DoScale) { s = scale.Evaluate(t); transform.localScale = new Vector3(ScaleX ? s : bufferScale, ScaleY ? s : bufferScale, s); }
         if (DoFade && (bool)CvG) { f = fade.Evaluate(t); CvG.alpha = f; }
         if (DoImgFill) { imgf = imgFill.Evaluate(t); Img.fillAmount = imgf; }
         if (DoRotate) { transform.eulerAngles = Vector3.Lerp(BufferVec, rotateVector, rotateCurve.Evaluate(t)); }

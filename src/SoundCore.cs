@@ -272,7 +272,7 @@ public class SoundCore<T> : MonoSingleton<T> where T : MonoBehaviour
 
         if(playerSP != null)
         {
-            if(playerSP.vol == (volume * calSound))
+            if(!isAmbNew && playerSP.vol == (volume * calSound))
             {
                 return null;
             }
@@ -407,6 +407,7 @@ public class SoundCore<T> : MonoSingleton<T> where T : MonoBehaviour
         float bgmValue = volume;
 
         result = Play(eSoundType.BGM, (int)key, bgmValue, volume);
+        if (result == null) CurrentBGM = GlobalEnum.BGM.NONE;
 
         return result;
     }

@@ -49,6 +49,10 @@ public class SoundPlayerBgm : SoundPlayer {
 
         // AudioSource 作成
         AudioSource ac = owner.GetComponent<AudioSource>();
+        if (!SoundCore<Sound>.soundBgmSwitch)
+        {
+            volume = 0;
+        }
         ac.volume = volume;
         ac.clip = data;
         ac.loop = true;
@@ -96,7 +100,7 @@ public class SoundPlayerBgm : SoundPlayer {
         
         while(t < 1.0f)
         {
-            t+= Time.deltaTime / BGM_FADE_SPEED_RATE_HIGH;
+            t+= Time.deltaTime / fadeSpeedRate;
             audio.volume = Mathf.Lerp(currentVol, 0, t);
    
             yield return null;

@@ -63,7 +63,8 @@ public class SpriteSheetPlayer : MonoBehaviour, IUIPlayableObject
             StopCoroutine(co);
 
         }
-        co = StartCoroutine(DoPlay());
+        // Without sprites DoPlay ends before StartCoroutine returns, so no routine is kept.
+        co = spriteList == null ? null : StartCoroutine(DoPlay());
     }
 
     public IEnumerator DoPlay()
@@ -108,8 +109,8 @@ public class SpriteSheetPlayer : MonoBehaviour, IUIPlayableObject
             }
         }
 
-        // Also reached when spriteList is null, so such a player reports that it is finished at
-        // once.
+        // Also reached when spriteList is null; Play then keeps no routine, so such a player
+        // reports that it is finished at once.
         co = null;
     }
 

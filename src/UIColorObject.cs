@@ -61,6 +61,11 @@ public class UIColorObject
 
     void ForceChangeColor<T>(Color c) where T : MonoBehaviour
     {
+        if(co != null)
+        {
+            gameObject.GetComponent<MonoBehaviour>().StopCoroutine(co);
+        }
+
         if(gameObject.GetComponent<MonoBehaviour>().isActiveAndEnabled)
         {
             Image img = typeof(T).Equals(typeof(Image)) ? gameObject.GetComponent<Image>() : null;

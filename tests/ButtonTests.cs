@@ -75,6 +75,7 @@ public class ButtonTests : EngineTest
         panel.AddComponent<ButtonGroup>();
         var a = Button("a");
         var b = Button("b");
+        a.clickGameObjectColorList.Add(new UIColorObject()); // an entry left unassigned
         Engine.Run(0.3f);
         Press(a);
         Engine.Step();

@@ -50,6 +50,9 @@ public class SoundTests : EngineTest
         sound.PlayAMB(AMBIENT.forest, 0.8f);
         Assert.Equal(1, Count("[audio] play forest vol 0.5"));
         Assert.Equal(0.8f, Source("forest").volume);
+        sound.StopAllAmb();
+        sound.PlayAMB(AMBIENT.forest, 0.8f);
+        Assert.Equal(0.8f, Source("forest").volume);
 
         sound.VolBgmOff();
         Assert.Equal(0f, Source("MAINBGM").volume);
