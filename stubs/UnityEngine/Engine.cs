@@ -97,11 +97,11 @@ namespace UnityEngine
             return free < idleWorkers;
         }
 
-        /// <summary>Runs one frame; while a request or other work on another thread runs, frames
+        /// <summary>Runs one frame; while work on another thread runs (a WWW request, say), frames
         /// keep real time, as on a device.</summary>
         public static void Step()
         {
-            if (WWW.inFlight > 0 || WorkersBusy())
+            if (WorkersBusy())
             {
                 var wait = lastFrameReal.AddSeconds(FrameStep) - DateTime.UtcNow;
                 if (wait > TimeSpan.Zero) System.Threading.Thread.Sleep(wait);

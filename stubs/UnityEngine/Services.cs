@@ -229,11 +229,9 @@ namespace UnityEngine
     /// <summary>A real HTTP POST on a background thread (HttpWebRequest honours http_proxy).</summary>
     public sealed class WWW
     {
-        internal static int inFlight;
         volatile bool done;
         public WWW(string url, byte[] postData)
         {
-            System.Threading.Interlocked.Increment(ref inFlight);
             System.Threading.Tasks.Task.Run(() =>
             {
                 try
@@ -246,7 +244,6 @@ namespace UnityEngine
                     using (var reader = new StreamReader(response.GetResponseStream())) text = reader.ReadToEnd();
                 }
                 catch (Exception) { text = string.Empty; }
-                System.Threading.Interlocked.Decrement(ref inFlight);
                 done = true;
             });
         }
