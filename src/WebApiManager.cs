@@ -1,74 +1,40 @@
-using System;
-using System.IO.Compression;
-using System.Security.Cryptography;
-using System.Security.Policy;
+using System.Collections;
 using UnityEngine;
 
+public class WebApiManager : WebApiManagerCore<WebApiManager> {
+    public TRankingsList ranking;
 
-/// <summary>
-/// Common Class
-/// </summary>
+    public IEnumerator Logins() {
+        if (!string.IsNullOrEmpty(PlayingDataSaveManager.Instance.pData.userKey)) {
+            if (InternetStatus.Instance.IsUseInternetTime) {
+                var userKey = PlayingDataSaveManager.Instance.pData.userKey;
 
-[Serializable]
-public class CommonModelBase
-{
-    public string createDate;
-    public DateTime? CreateDate()
-    {
-        if (_createDate == null)
-        {
-            _createDate = GetDate(createDate);
+                var insertUser = "INSERT INTO `TRankings`(`userName`,`userKey`,`score`, `createDate`, `updateDate`)";
+                insertUser += "VALUES (\"{0}\",\"{1}\",{2},NOW(),NOW())";
+                insertUser += "ON DUPLICATE KEY UPDATE updateDate=NOW(),score ={2}";
+                yield return Query(string.Format(insertUser, EscapeSql(PlayingDataSaveManager.Instance.pData.userName), EscapeSql(PlayingDataSaveManager.Instance.pData.userKey), PlayingDataSaveManager.Instance.pData.maxScore), (quesyRes) => {
+
+                });
+                yield return GetRanking();
+            }
+        } else {
+            yield return GetRanking();
         }
-        return _createDate;
     }
-    private DateTime? _createDate;
 
-    public string updateDate;
-    public DateTime? UpdateDate()
-    {
-        if (_updateDate == null)
-        {
-            _updateDate = GetDate(updateDate);
+    IEnumerator GetRanking() {
+        string userKey = PlayingDataSaveManager.Instance.pData.userKey;
+        var getDailyBossRankings = "SELECT * from `TRankings` ORDER by score DESC LIMIT 50";
+
+        yield return Query<TRankingsList>(getDailyBossRankings, (quesyRes) => {
+            ranking = quesyRes;
+        });
+    }
+
+    static string EscapeSql(string value) {
+        if (value == null) {
+            return string.Empty;
         }
-        return _updateDate;
+        return value.Replace("\\", "\\\\").Replace("\"", "\\\"");
     }
-    private DateTime? _updateDate;
-    private DateTime? GetDate(string dateString)
-    {
-        DateTime? _date = null;
-        try
-        {
-            _date = Convert.ToDateTime(dateString);
-            _date = _date.Value.AddHours(7);
-
-        }
-        catch { }
-        return _date;
-    }
-
-}
-[Serializable]
-public class HttpRespModelBase
-{
-    public string Status;
-    public bool IsComplete()
-    {
-        return !Status.Equals("fail");
-    }
-
-}
-
-[Serializable]
-
-public class TRankingsList : HttpRespModelBase
-{
-    [Serializable]
-    public class TRankings : CommonModelBase
-    {
-        public int id;
-        public int score;
-        public string userName;
-        public string userKey;
-    }
-    public TRankings[] arrObject;
 }
