@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class ButtonGroup : MonoBehaviour
 {
-	private CommonButton[] evt = new CommonButton[0]; // button group list
+	private CommonButton[] buttons = new CommonButton[0]; // button group list
 
 	[SerializeField]
 	private bool DoNotInitDefaultBtn;
@@ -18,8 +18,8 @@ public class ButtonGroup : MonoBehaviour
 
 	public void ForceReloadButtonGroup(CommonButton ev = null)
 	{
-		GetEvt();
-		foreach (var r in evt)
+		GetButtons();
+		foreach (var r in buttons)
 		{
 			if (r.enabled)
 			{
@@ -44,8 +44,8 @@ public class ButtonGroup : MonoBehaviour
 
 	public void ReloadButtonGroup(CommonButton ev = null)
 	{
-		GetEvt();
-		foreach (var r in evt)
+		GetButtons();
+		foreach (var r in buttons)
 		{
 			if (r.enabled)
 			{
@@ -70,8 +70,8 @@ public class ButtonGroup : MonoBehaviour
 	}
 	public void Reset()
 	{
-		GetEvt();
-		foreach (var r in evt)
+		GetButtons();
+		foreach (var r in buttons)
 		{
 			if (r.enabled)
 			{
@@ -80,13 +80,13 @@ public class ButtonGroup : MonoBehaviour
 		}
 	}
 
-	void GetEvt()
+	void GetButtons()
 	{
 		var comps = transform.GetComponentsInChildren<CommonButton>();
 		if (comps != null && comps.Any())
 		{
-			evt = comps.ToList().Where(x => !x.transform.Equals(transform) && (!x.ParentControlOnly || (x.ParentControlOnly && x.transform.parent.Equals(transform)))).ToArray();
-			foreach (var r in evt)
+			buttons = comps.ToList().Where(x => !x.transform.Equals(transform) && (!x.ParentControlOnly || (x.ParentControlOnly && x.transform.parent.Equals(transform)))).ToArray();
+			foreach (var r in buttons)
 			{
 				r.ControlByGroup = true;
 			}

@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 
 public class ChangeSceneManager : MonoSingleton<ChangeSceneManager>
 {
-    Coroutine coco;
+    Coroutine co;
     bool loadingScene = false;
 
     public void LoadScene(GlobalEnum.SCENE scene)
@@ -27,7 +27,7 @@ public class ChangeSceneManager : MonoSingleton<ChangeSceneManager>
         Resources.UnloadUnusedAssets();
         yield return SceneManager.LoadSceneAsync(scene.ToString());
         Resources.UnloadUnusedAssets();
-        coco = null;
+        co = null;
         loadingScene = false;
     }
 }

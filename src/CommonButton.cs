@@ -23,7 +23,7 @@ public class CommonButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
 	public bool ControlByGroup = false;
     [HideInInspector]
 	public bool IsReady = true; // ボタン使用可能時のフラグ
-	private Coroutine tweeninCo;
+	private Coroutine tweenInCo;
 	public bool ParentControlOnly = false; // すべての子ボタンをコントロールする
 
 	private bool touched;
@@ -603,13 +603,13 @@ public class CommonButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
                 return;
             }
 
-            if (tweeninCo != null) {
-                StopCoroutine(tweeninCo);
-                tweeninCo = null;
+            if (tweenInCo != null) {
+                StopCoroutine(tweenInCo);
+                tweenInCo = null;
             }
 
             if (isTweenIn) {
-                tweeninCo = StartCoroutine(DoTweenInByCurve(callback));
+                tweenInCo = StartCoroutine(DoTweenInByCurve(callback));
             }
             else {
                 StartCoroutine(DoTweenOutByCurve(callback));
@@ -643,7 +643,7 @@ public class CommonButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
         if (callback != null) {
             callback();
         }
-        tweeninCo = null;
+        tweenInCo = null;
     }
 
     IEnumerator DoTweenOutByCurve( Action callback = null ) {

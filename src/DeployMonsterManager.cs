@@ -93,7 +93,7 @@ public class DeployMonsterManager : MonoSingleton<DeployMonsterManager>
                         () =>
                         {
                             iceCount = (int_)((int)iceCount + (int)maxCount * 10);
-                            SetCoutnText();
+                            SetCountText();
                         });
                 },
                 () =>
@@ -117,7 +117,7 @@ public class DeployMonsterManager : MonoSingleton<DeployMonsterManager>
         MaxHeight_ = 0;
         iceCount = (int_)0;
         CurrentStack_ = 0;
-        SetCoutnText();
+        SetCountText();
         // The callback runs only after all three pieces are tagged stackobj, so the first playable
         // piece appears on a settled pile.
         StartCoroutine(AutoDeployMonster(3, () =>
@@ -203,7 +203,7 @@ public class DeployMonsterManager : MonoSingleton<DeployMonsterManager>
         {
             iceCount = (int_)((int)iceCount + 1);
         }
-        SetCoutnText();
+        SetCountText();
         // DragDrop snaps the piece under the pointer and drags it until release.
         dg.SetHitTarget(m);
         monsterList.Add(k);
@@ -227,7 +227,7 @@ public class DeployMonsterManager : MonoSingleton<DeployMonsterManager>
                 1
                 );
             var m = gen.GetComponent<Rigidbody2D>();
-            yield return dg.DirectDropDropCore(m);
+            yield return dg.DirectDropCore(m);
             monsterList.Add(gen.GetComponent<Monster>());
         }
         yield return new WaitUntil(() =>
@@ -236,7 +236,7 @@ public class DeployMonsterManager : MonoSingleton<DeployMonsterManager>
 
         callback?.Invoke();
     }
-    void SetCoutnText()
+    void SetCountText()
     {
         // With 66 ice, a is 11 and the ring is full, since fillAmount caps at 1; the number only
         // shows from 12 ice upward.

@@ -2,7 +2,7 @@
  * Moves pieces under the pointer and reports when they come to rest. SetHitTarget snaps a newly
  * deployed piece under the pointer and starts a drag. UpdateMe, called through CorutineManager
  * while the component is enabled, grabs pieces tagged dragobj on press, keeps the dragged piece
- * inside a box, and starts DelaySet on release. DelaySet and DirectDropDropCore both wait until
+ * inside a box, and starts DelaySet on release. DelaySet and DirectDropCore both wait until
  * the body nearly stops, retag it stackobj, zero its motion and call ProcessMonster; only DelaySet
  * then asks DeployMonsterManager for the next piece.
  */
@@ -19,7 +19,7 @@ public class DragDrop : MonoBehaviour, IUpdatable
     private float monsterDepth = 15f; // z value of monster
     private float maxrange = 5.3f; // maximum allow can drag for left or right
 
-    private Rigidbody2D getTarget;
+    private Rigidbody2D dragTarget;
     private bool isMouseDragging;
     /// <summary>
     /// Offset from the pointer to the grabbed object, kept so that the object does not jump onto
@@ -38,7 +38,7 @@ public class DragDrop : MonoBehaviour, IUpdatable
         obj.transform.position = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, monsterDepth));
         positionOfScreen = Camera.main.WorldToScreenPoint(obj.transform.position);
         offsetValue = obj.transform.position - Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, positionOfScreen.z));
-        getTarget = obj;
+        dragTarget = obj;
         isMouseDragging = true;
     }
 
@@ -71,7 +71,7 @@ public class DragDrop : MonoBehaviour, IUpdatable
         CorutineManager.RemoveUpdatable(this);
     }
 
-    public IEnumerator DirectDropDropCore(Rigidbody2D obj)
+    public IEnumerator DirectDropCore(Rigidbody2D obj)
     {
         Rigidbody2D m = obj;
         // Spawns 20 units above the pile at an x from ExClass.Random(3f, -3f); the 0.3 second wait
@@ -93,14 +93,14 @@ public class DragDrop : MonoBehaviour, IUpdatable
         if (Input.GetMouseButtonDown(0))
         {
             // A miss returns null, so the following release does nothing.
-            getTarget = ReturnClickedObject();
-            if (getTarget != null)
+            dragTarget = ReturnClickedObject();
+            if (dragTarget != null)
             {
-                if (getTarget.tag == "dragobj")
+                if (dragTarget.tag == "dragobj")
                 {
-                    positionOfScreen = Camera.main.WorldToScreenPoint(getTarget.transform.position);
-                    offsetValue = getTarget.transform.position - Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, positionOfScreen.z));
-                    getTarget.velocity = Vector3.zero;
+                    positionOfScreen = Camera.main.WorldToScreenPoint(dragTarget.transform.position);
+                    offsetValue = dragTarget.transform.position - Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, positionOfScreen.z));
+                    dragTarget.velocity = Vector3.zero;
                     isMouseDragging = true;
                     // A piece grabbed again while it falls drops the wait of its first release, so
                     // the next piece is asked for once.
@@ -115,17 +115,17 @@ public class DragDrop : MonoBehaviour, IUpdatable
         if (Input.GetMouseButtonUp(0))
         {
             isMouseDragging = false;
-            if (getTarget)
+            if (dragTarget)
             {
-                getTarget.velocity = Vector3.zero;
-                getTarget.freezeRotation = false;
-                delaySet = StartCoroutine(DelaySet(getTarget));
+                dragTarget.velocity = Vector3.zero;
+                dragTarget.freezeRotation = false;
+                delaySet = StartCoroutine(DelaySet(dragTarget));
             }
         }
 
         if (isMouseDragging)
         {
-            if (getTarget)
+            if (dragTarget)
             {
                 Vector3 currentScreenSpace = new Vector3(Input.mousePosition.x, Input.mousePosition.y, positionOfScreen.z);
                 Vector3 targetpos = Camera.main.ScreenToWorldPoint(currentScreenSpace) + offsetValue;
@@ -153,11 +153,11 @@ public class DragDrop : MonoBehaviour, IUpdatable
                     targetpos = new Vector3(targetpos.x, targetpos.y, monsterDepth);
                 }
 
-                getTarget.transform.position = targetpos;
+                dragTarget.transform.position = targetpos;
                 // Zeroing velocity and freezing rotation every frame keeps gravity and collisions
                 // from moving the piece while it is held.
-                getTarget.velocity = Vector3.zero;
-                getTarget.freezeRotation = true;
+                dragTarget.velocity = Vector3.zero;
+                dragTarget.freezeRotation = true;
             }
         }
 

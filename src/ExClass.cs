@@ -80,14 +80,14 @@ public static class ExClass
     /// Keyed by instance ID; entries are never removed, and a null result from GetComponent is
     /// cached too.
     /// </summary>
-    private static Dictionary<int, ObjectPart> partsCacheee = new Dictionary<int, ObjectPart>();
+    private static Dictionary<int, ObjectPart> partsCache = new Dictionary<int, ObjectPart>();
 
     public static ObjectPart Parts(this GameObject gameObject)
     {
         int instanceID = gameObject.GetInstanceID();
-        if (!partsCacheee.ContainsKey(instanceID))
-            partsCacheee.Add(instanceID, gameObject.GetComponent<ObjectPart>());
-        return partsCacheee[instanceID];
+        if (!partsCache.ContainsKey(instanceID))
+            partsCache.Add(instanceID, gameObject.GetComponent<ObjectPart>());
+        return partsCache[instanceID];
     }
 
     public static void SetActiveNonDub(this GameObject gameObject, bool active)
@@ -116,7 +116,7 @@ public static class ExClass
         return component;
     }
 
-    public static string nameWithOutClone(this GameObject gameObject)
+    public static string NameWithoutClone(this GameObject gameObject)
     {
         return gameObject.name.Replace("(Clone)", string.Empty);
     }

@@ -59,9 +59,9 @@ public class GyroCamera : MonoSingleton<GyroCamera>, IUpdatable
 
         if (MonoSingleton<DeployMonsterManager>.Instance.isDeploAble)
         {
-            var k = transform.rotation.eulerAngles.y;
+            var yaw = transform.rotation.eulerAngles.y;
             // A yaw of 340 or 20 shows the button, and a yaw of 90 hides it.
-            MonoSingleton<DeployMonsterManager>.Instance.btnImg.gameObject.SetActiveNonDub(k >= 330 || k <= 30);
+            MonoSingleton<DeployMonsterManager>.Instance.btnImg.gameObject.SetActiveNonDub(yaw >= 330 || yaw <= 30);
         }
     }
     public bool EnableGyro()

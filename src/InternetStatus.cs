@@ -87,7 +87,7 @@ public class InternetStatus : MonoSingleton<InternetStatus> {
         get {
 
             foreach (var url in urlList) {
-                var time = GetNistTime(url);
+                var time = GetServerTime(url);
                 if (time.HasValue) {
                     Debug.Log("using Time from " + url);
                     return time;
@@ -98,7 +98,7 @@ public class InternetStatus : MonoSingleton<InternetStatus> {
         }
     }
 
-    private DateTime? GetNistTime(string url) {
+    private DateTime? GetServerTime(string url) {
         try {
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
 

@@ -9,14 +9,14 @@ using UnityEngine;
 
 public class Lookatcamera : MonoBehaviour
 {
-    SpriteRenderer[] splist;
-    Camera cc;
+    SpriteRenderer[] sprites;
+    Camera cam;
 
     void Start()
     {
-        cc = Camera.main;
-        splist = gameObject.GetComponentsInChildren<SpriteRenderer>();
-        foreach (var item in splist)
+        cam = Camera.main;
+        sprites = gameObject.GetComponentsInChildren<SpriteRenderer>();
+        foreach (var item in sprites)
         {
             if (item.name.Equals("top"))
             {
@@ -35,9 +35,9 @@ public class Lookatcamera : MonoBehaviour
     {
         // Targets the camera position at this object's own height, so LookAt only rotates around
         // the vertical axis and the sprites stay upright.
-        var q = new Vector3(cc.transform.position.x, transform.position.y, cc.transform.position.z);
-        transform.LookAt(q);
-        foreach (var item in splist)
+        var target = new Vector3(cam.transform.position.x, transform.position.y, cam.transform.position.z);
+        transform.LookAt(target);
+        foreach (var item in sprites)
         {
             switch (item.name)
             {
@@ -45,25 +45,25 @@ public class Lookatcamera : MonoBehaviour
                     // The base order is (200 - distance) * 100; at distance 12.5 it is 18750,
                     // giving shadow 18748, tail 18749, body and down 18750, head and img 18751,
                     // and eye 18752.
-                    item.sortingOrder = (int)((200f - Vector3.Distance(cc.transform.position, transform.position)) * 100) - 2;
+                    item.sortingOrder = (int)((200f - Vector3.Distance(cam.transform.position, transform.position)) * 100) - 2;
                     break;
                 case "headSprite":
-                    item.sortingOrder = (int)((200f - Vector3.Distance(cc.transform.position, transform.position)) * 100) + 1;
+                    item.sortingOrder = (int)((200f - Vector3.Distance(cam.transform.position, transform.position)) * 100) + 1;
                     break;
                 case "eye":
-                    item.sortingOrder = (int)((200f - Vector3.Distance(cc.transform.position, transform.position)) * 100) + 2;
+                    item.sortingOrder = (int)((200f - Vector3.Distance(cam.transform.position, transform.position)) * 100) + 2;
                     break;
                 case "body":
-                    item.sortingOrder = (int)((200f - Vector3.Distance(cc.transform.position, transform.position)) * 100);
+                    item.sortingOrder = (int)((200f - Vector3.Distance(cam.transform.position, transform.position)) * 100);
                     break;
                 case "tailSprite":
-                    item.sortingOrder = (int)((200f - Vector3.Distance(cc.transform.position, transform.position)) * 100) - 1;
+                    item.sortingOrder = (int)((200f - Vector3.Distance(cam.transform.position, transform.position)) * 100) - 1;
                     break;
                 case "img":
-                    item.sortingOrder = (int)((200f - Vector3.Distance(cc.transform.position, transform.position)) * 100) + 1;
+                    item.sortingOrder = (int)((200f - Vector3.Distance(cam.transform.position, transform.position)) * 100) + 1;
                     break;
                 case "down":
-                    item.sortingOrder = (int)((200f - Vector3.Distance(cc.transform.position, transform.position)) * 100);
+                    item.sortingOrder = (int)((200f - Vector3.Distance(cam.transform.position, transform.position)) * 100);
                     break;
             }
         }

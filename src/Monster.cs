@@ -11,22 +11,22 @@ public class Monster : MonoBehaviour
 {
     [HideInInspector]
     public GlobalEnum.SE_ATK dropSound;
-    private bool isplaySe;
+    private bool isSePlayed;
     [HideInInspector]
     public bool isDragging;
     public bool noDeath;
     public bool isGlue;
-    private Rigidbody2D mybody;
+    private Rigidbody2D body;
     void Start()
     {
         // ProcessMonster uses this body, so Start must have run first.
-        mybody = gameObject.GetComponent<Rigidbody2D>();
+        body = gameObject.GetComponent<Rigidbody2D>();
     }
     private void OnCollisionEnter2D(Collision2D collision)
     {
-        if (!isplaySe)
+        if (!isSePlayed)
         {
-            isplaySe = true;
+            isSePlayed = true;
             MonoSingleton<Sound>.Instance.PlaySe(dropSound, 1f, 0, 1f);
         }
     }
@@ -34,8 +34,8 @@ public class Monster : MonoBehaviour
     {
         if (isGlue)
         {
-            mybody.constraints = RigidbodyConstraints2D.FreezePosition;
-            mybody.freezeRotation = true;
+            body.constraints = RigidbodyConstraints2D.FreezePosition;
+            body.freezeRotation = true;
         }
     }
 }

@@ -57,8 +57,8 @@ public class ObjectAnimation : MonoBehaviour, IUIPlayableObject
     private float bufferFade = 1.0f;
     private float bufferFill = 1.0f;
 
-    private Vector3 BufferVec = Vector3.zero;
-    private Vector3 BufferVec2 = Vector3.zero;
+    private Vector3 bufferRotation = Vector3.zero;
+    private Vector3 bufferPosition = Vector3.zero;
 
     private bool directPlaying = false;
     private Coroutine co = null;
@@ -161,11 +161,11 @@ public class ObjectAnimation : MonoBehaviour, IUIPlayableObject
         bufferScale = transform.localScale.x;
         if (CvG) { bufferFade = CvG.alpha; }
         if (Img != null) { bufferFill = Img.fillAmount; }
-        BufferVec = transform.eulerAngles;
-        BufferVec2 = transform.localPosition;
+        bufferRotation = transform.eulerAngles;
+        bufferPosition = transform.localPosition;
         // Example: a start of (0,0,0) with targetVector (0,100,0) ends at (0,100,0), and a curve
         // value of 0.5 places the object at (0,50,0).
-        CalTargetVector = BufferVec2 + targetVector;
+        CalTargetVector = bufferPosition + targetVector;
     }
 
     public void Play()
@@ -182,8 +182,8 @@ public class ObjectAnimation : MonoBehaviour, IUIPlayableObject
         if (DoScale) { transform.localScale = new Vector3(bufferScale, bufferScale, bufferScale); }
         if (DoFade && CvG != null) { CvG.alpha = bufferFade; }
         if (DoImgFill && Img != null) { Img.fillAmount = bufferFill; }
-        if (DoRotate) { transform.eulerAngles = BufferVec; }
-        if (DoTranslate) { transform.localPosition = BufferVec2; }
+        if (DoRotate) { transform.eulerAngles = bufferRotation; }
+        if (DoTranslate) { transform.localPosition = bufferPosition; }
     }
 
     private IEnumerator DoPlay(bool IsReverse = false)
@@ -227,8 +227,8 @@ public class ObjectAnimation : MonoBehaviour, IUIPlayableObject
             if (DoImgFill) { imgf = imgFill.Evaluate(t); Img.fillAmount = imgf; }
             // Rotation and movement curves are blend weights between the recorded start and the
             // target, not absolute values.
-            if (DoRotate) { r = rotateCurve.Evaluate(t); transform.eulerAngles = Vector3.Lerp(BufferVec, rotateVector, r); }
-            if (DoTranslate) { tr = translateCurve.Evaluate(t); transform.localPosition = Vector3.Lerp(BufferVec2, CalTargetVector, tr); }
+            if (DoRotate) { r = rotateCurve.Evaluate(t); transform.eulerAngles = Vector3.Lerp(bufferRotation, rotateVector, r); }
+            if (DoTranslate) { tr = translateCurve.Evaluate(t); transform.localPosition = Vector3.Lerp(bufferPosition, CalTargetVector, tr); }
             // Example: one Backward call sets direction to -1 and factor to 1, so the timer runs
             // back at 0.95 speed on the next frame. It stops after about 20 frames, when factor
             // reaches 0, and runs forward at speed 1 about 40 frames later.
@@ -246,8 +246,8 @@ public class ObjectAnimation : MonoBehaviour, IUIPlayableObject
         if (DoScale) { s = scale.Evaluate(t2); transform.localScale = new Vector3(ScaleX ? s : bufferScale, ScaleY ? s : bufferScale, s); }
         if (DoFade) { f = fade.Evaluate(t2); CvG.alpha = f; }
         if (DoImgFill) { imgf = imgFill.Evaluate(t2); Img.fillAmount = imgf; }
-        if (DoRotate) { transform.eulerAngles = Vector3.Lerp(BufferVec, rotateVector, rotateCurve.Evaluate(t2)); }
-        if (DoTranslate) { transform.localPosition = Vector3.Lerp(BufferVec2, CalTargetVector, translateCurve.Evaluate(t2)); }
+        if (DoRotate) { transform.eulerAngles = Vector3.Lerp(bufferRotation, rotateVector, rotateCurve.Evaluate(t2)); }
+        if (DoTranslate) { transform.localPosition = Vector3.Lerp(bufferPosition, CalTargetVector, translateCurve.Evaluate(t2)); }
 
         yield return null;
 
@@ -393,7 +393,7 @@ public class ObjectAnimation : MonoBehaviour, IUIPlayableObject
         if (DoScale) { s = scale.Evaluate(t); transform.localScale = new Vector3(ScaleX ? s : bufferScale, ScaleY ? s : bufferScale, s); }
         if (DoFade && (bool)CvG) { f = fade.Evaluate(t); CvG.alpha = f; }
         if (DoImgFill) { imgf = imgFill.Evaluate(t); Img.fillAmount = imgf; }
-        if (DoRotate) { transform.eulerAngles = Vector3.Lerp(BufferVec, rotateVector, rotateCurve.Evaluate(t)); }
-        if (DoTranslate) { transform.localPosition = Vector3.Lerp(BufferVec2, CalTargetVector, translateCurve.Evaluate(t)); }
+        if (DoRotate) { transform.eulerAngles = Vector3.Lerp(bufferRotation, rotateVector, rotateCurve.Evaluate(t)); }
+        if (DoTranslate) { transform.localPosition = Vector3.Lerp(bufferPosition, CalTargetVector, translateCurve.Evaluate(t)); }
     }
 }

@@ -60,7 +60,7 @@ public class ParticleHelper : Singleton<ParticleHelper>
     /// <returns>パーティクついてるオブジェクト</returns>
     public ParticleSystem StartParticle(EFFECT e, Vector3 v)
     {
-        var obj = Object.Instantiate(GetPaticleRaw(e));
+        var obj = Object.Instantiate(GetParticleRaw(e));
         var ret = obj.GetComponent<ParticleSystem>();
         ret.gameObject.SetActive(true);
         ret.transform.position = v;
@@ -73,7 +73,7 @@ public class ParticleHelper : Singleton<ParticleHelper>
     /// </summary>
     /// <param name="e">エフェクト</param>
     /// <returns>パーティクついてるオブジェクト</returns>
-    public GameObject GetPaticleRaw(EFFECT e)
+    public GameObject GetParticleRaw(EFFECT e)
     {
         return Resources.Load<GameObject>(ExClass.GetEnumDescription(e));
     }

@@ -30,10 +30,10 @@ public class SaveEncrypt
     /// <summary>
     /// 保存フォルダ指定
     /// </summary>
-    /// <param name="floderName"></param>
-    public SaveEncrypt(string floderName)
+    /// <param name="folderName"></param>
+    public SaveEncrypt(string folderName)
     {
-        saveFolder = floderName;
+        saveFolder = folderName;
     }
 
     public static string UiSaveFolder

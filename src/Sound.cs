@@ -24,34 +24,34 @@ public class Sound : SoundCore<Sound>
         // IsInitSound is false while clips are loading and becomes true only after every group has
         // been registered.
         IsInitSound = false;
-        UnloadResouceAll();
+        UnloadResourceAll();
         foreach (var item in System.Enum.GetValues(typeof(SE_ATK)))
         {
             // Each clip is registered under its bare enum value, with a path made from the group's
             // folder and the lowercased member name; SE_ATK skips value 0 while the other groups
             // skip NONE.
             if ((int)item != 0)
-                LoadResouce((int)item, @"se_atk/" + item.ToString().ToLower(), eSoundType.SE);
+                LoadResource((int)item, @"se_atk/" + item.ToString().ToLower(), eSoundType.SE);
         }
         foreach (var item in System.Enum.GetValues(typeof(SE_GAME)))
         {
             if ((SE_GAME)item != SE_GAME.NONE)
-                LoadResouce((int)item, @"se_game/" + item.ToString().ToLower(), eSoundType.SE);
+                LoadResource((int)item, @"se_game/" + item.ToString().ToLower(), eSoundType.SE);
         }
         foreach (var item in System.Enum.GetValues(typeof(SE_OTHER)))
         {
             if ((SE_OTHER)item != SE_OTHER.NONE)
-                LoadResouce((int)item, @"se_other/" + item.ToString().ToLower(), eSoundType.SE);
+                LoadResource((int)item, @"se_other/" + item.ToString().ToLower(), eSoundType.SE);
         }
         foreach (var item in System.Enum.GetValues(typeof(SE_UI)))
         {
             if ((SE_UI)item != SE_UI.NONE)
-                LoadResouce((int)item, @"se_ui/" + item.ToString().ToLower(), eSoundType.SE);
+                LoadResource((int)item, @"se_ui/" + item.ToString().ToLower(), eSoundType.SE);
         }
         foreach (var item in System.Enum.GetValues(typeof(AMBIENT)))
         {
             if ((AMBIENT)item != AMBIENT.NONE)
-                LoadResouce((int)item, @"ambient/" + item.ToString().ToLower(), eSoundType.AMB);
+                LoadResource((int)item, @"ambient/" + item.ToString().ToLower(), eSoundType.AMB);
         }
         IsInitSound = true;
     }
@@ -108,14 +108,14 @@ public class Sound : SoundCore<Sound>
     {
         if (!SameBGM(bgm))
         {
-            // Drops every music entry from loadResouces so only the requested track stays loaded;
+            // Drops every music entry from loadResources so only the requested track stays loaded;
             // that track is then loaded by its enum name with no folder prefix.
             foreach (var item in System.Enum.GetValues(typeof(GlobalEnum.BGM)))
             {
-                if (loadResouces.ContainsKey((int)item))
-                    loadResouces.Remove((int)item);
+                if (loadResources.ContainsKey((int)item))
+                    loadResources.Remove((int)item);
             }
-            LoadResouce((int)bgm, "" + bgm.ToString(), eSoundType.BGM);
+            LoadResource((int)bgm, "" + bgm.ToString(), eSoundType.BGM);
             PlayBgm_(bgm, vol);
         }
     }

@@ -12,7 +12,7 @@ using System;
 /// </summary>
 public class SoundCore<T> : MonoSingleton<T> where T : MonoBehaviour
 {
-    protected Dictionary<int, SoundData>     loadResouces; //リソースを保有しておくとこ
+    protected Dictionary<int, SoundData>     loadResources; //リソースを保有しておくとこ
 
     private GameObject    soundPlayerRoot;   //これをrootにし全てのプレイヤーを管理
     private List<SoundPlayer>[]   soundTrack;        //全てのサウンドラックを配列にして入れておくとこ
@@ -45,7 +45,7 @@ public class SoundCore<T> : MonoSingleton<T> where T : MonoBehaviour
         DontDestroyOnLoad (this);
 
         // リソース配列
-        loadResouces = new Dictionary<int,SoundData>();
+        loadResources = new Dictionary<int,SoundData>();
 
         // サウンドプレイヤーを入れておくとこ
         soundPlayerRoot = new GameObject();
@@ -138,7 +138,7 @@ public class SoundCore<T> : MonoSingleton<T> where T : MonoBehaviour
 
     public int FindSoundKeyByName(string fileName)
     {
-        foreach(var entry in loadResouces)
+        foreach(var entry in loadResources)
         {
             SoundData data = entry.Value;
             if(data != null)
@@ -219,20 +219,20 @@ public class SoundCore<T> : MonoSingleton<T> where T : MonoBehaviour
 
 
     //リソースの登録
-    protected void LoadResouce(int key, string path, eSoundType type)
+    protected void LoadResource(int key, string path, eSoundType type)
     {
         SoundData data = new SoundData(path,type);
-        loadResouces.Add(key, data);
+        loadResources.Add(key, data);
     }
-    protected bool UnloadResouce(int key)
+    protected bool UnloadResource(int key)
     {
         Stop_(key);
-        loadResouces.Remove(key);
+        loadResources.Remove(key);
         return true;
     }
-    protected bool UnloadResouceAll()
+    protected bool UnloadResourceAll()
     {
-        loadResouces.Clear();
+        loadResources.Clear();
         System.GC.Collect();
         return true;
     }
@@ -282,13 +282,13 @@ public class SoundCore<T> : MonoSingleton<T> where T : MonoBehaviour
         }
 
         //キーの範囲内にあるかどうか
-        if (playerSP == null || !loadResouces.ContainsKey(key))
+        if (playerSP == null || !loadResources.ContainsKey(key))
         {
             return null;
         }
         else 
         {
-            SoundData data = loadResouces[key];
+            SoundData data = loadResources[key];
             if (data == null)
             {
                 return null;
@@ -318,11 +318,11 @@ public class SoundCore<T> : MonoSingleton<T> where T : MonoBehaviour
     private SoundPlayer Play(eSoundType type, int key, float volume = 1.0f, float defVolume = 1.0f, float pitch = 1.0f)
     {
         playerSP = this.FindFreePlayer(type);
-        if (playerSP == null || !loadResouces.ContainsKey(key))
+        if (playerSP == null || !loadResources.ContainsKey(key))
         {
             return null;
         }
-        else if (loadResouces[key] == null)
+        else if (loadResources[key] == null)
         {
             return null;
         }
@@ -344,7 +344,7 @@ public class SoundCore<T> : MonoSingleton<T> where T : MonoBehaviour
                     break;
             }
 
-            playerSP.Play((SoundData)loadResouces[key], volume * calSound, pitch);
+            playerSP.Play((SoundData)loadResources[key], volume * calSound, pitch);
         }
         return playerSP;
     }

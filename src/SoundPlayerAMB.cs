@@ -8,7 +8,7 @@ public class SoundPlayerAMB : SoundPlayer {
     //--------------------------------------------------------------------------------
 
     AudioSource audio_;
-    AudioSource audio__
+    AudioSource audioSource
     {
         get {
                 if (audio_ == null)
@@ -28,12 +28,12 @@ public class SoundPlayerAMB : SoundPlayer {
         }
 
         // AudioSource 作成
-        audio__.volume = volume;
-        audio__.pitch  = pitch;
-        audio__.clip   = data.data;
-        audio__.loop   = true;
+        audioSource.volume = volume;
+        audioSource.pitch  = pitch;
+        audioSource.clip   = data.data;
+        audioSource.loop   = true;
 
-        audio__.Play(0);
+        audioSource.Play(0);
 
         isPlaying = true;
 
@@ -90,7 +90,7 @@ public class SoundPlayerAMB : SoundPlayer {
 
     public void SetVol(float vol)
     {
-        audio__.volume = vol;
+        audioSource.volume = vol;
         if (vol <= 0.0f)
         {
             Stop();

@@ -56,7 +56,7 @@ public class SpriteSheetGroupPlayer : MonoBehaviour
         // Expects a CanvasGroup on this object, which is faded in before the members start and
         // faded out after they all finish.
         CanvasGroup cv = this.GetComponent<CanvasGroup>();
-        yield return MonoSingleton<UIObjectManager>.Instance.LeapCanvasGroup(cv, 0, 1, 0.05f);
+        yield return MonoSingleton<UIObjectManager>.Instance.LerpCanvasGroup(cv, 0, 1, 0.05f);
         foreach (var v in spPlayerList)
         {
             v.Play();
@@ -64,7 +64,7 @@ public class SpriteSheetGroupPlayer : MonoBehaviour
 
         yield return new WaitUntil(() => !spPlayerList.Where(x => x.IsProcessing()).Any());
 
-        yield return MonoSingleton<UIObjectManager>.Instance.LeapCanvasGroup(cv, cv.alpha, 0, 0.1f);
+        yield return MonoSingleton<UIObjectManager>.Instance.LerpCanvasGroup(cv, cv.alpha, 0, 0.1f);
 
         foreach (var v in spPlayerList)
         {

@@ -21,7 +21,7 @@ public class SpriteSheetPlayer : MonoBehaviour, IUIPlayableObject
     [HideInInspector]
     public Sprite[] spriteList = null;
     private Image myImage;
-    private SpriteRenderer myImageSPr;
+    private SpriteRenderer mySpriteRenderer;
 
     private Coroutine co = null;
     private int currentIndex = 0;
@@ -31,7 +31,7 @@ public class SpriteSheetPlayer : MonoBehaviour, IUIPlayableObject
     void Start()
     {
         myImage = this.gameObject.GetComponent<Image>();
-        myImageSPr = this.gameObject.GetComponent<SpriteRenderer>();
+        mySpriteRenderer = this.gameObject.GetComponent<SpriteRenderer>();
     }
 
     private void OnDestroy()
@@ -84,12 +84,12 @@ public class SpriteSheetPlayer : MonoBehaviour, IUIPlayableObject
                 // set again after the loop.
                 currentIndex = (int)Mathf.Lerp(0, (float)(spriteList.Length - 1), t);
                 if (myImage) { myImage.sprite = spriteList[currentIndex]; }
-                if (myImageSPr) { myImageSPr.sprite = spriteList[currentIndex]; }
+                if (mySpriteRenderer) { mySpriteRenderer.sprite = spriteList[currentIndex]; }
                 yield return null;
             }
 
             if (myImage) { myImage.sprite = spriteList[spriteList.Length - 1]; }
-            if (myImageSPr) { myImageSPr.sprite = spriteList[spriteList.Length - 1]; }
+            if (mySpriteRenderer) { mySpriteRenderer.sprite = spriteList[spriteList.Length - 1]; }
 
 
             if (reversePlay)
@@ -101,11 +101,11 @@ public class SpriteSheetPlayer : MonoBehaviour, IUIPlayableObject
                     if (!this.gameObject) { yield break; }
                     currentIndex = (int)Mathf.Lerp((float)(spriteList.Length - 1), 0, t);
                     if (myImage) { myImage.sprite = spriteList[currentIndex]; }
-                    if (myImageSPr) { myImageSPr.sprite = spriteList[currentIndex]; }
+                    if (mySpriteRenderer) { mySpriteRenderer.sprite = spriteList[currentIndex]; }
                     yield return null;
                 }
                 if (myImage) { myImage.sprite = spriteList[0]; }
-                if (myImageSPr) { myImageSPr.sprite = spriteList[0]; }
+                if (mySpriteRenderer) { mySpriteRenderer.sprite = spriteList[0]; }
             }
         }
 

@@ -37,32 +37,32 @@ public class TaskRunner : MonoSingleton<TaskRunner>, IUpdatable
     {
         if (taskQ.Any())
         {
-            var nexttAsk = taskQ.Dequeue();
-            if (Time.time < nexttAsk.doAt)
+            var nextTask = taskQ.Dequeue();
+            if (Time.time < nextTask.doAt)
             {
-                timeTask.Add(nexttAsk);
+                timeTask.Add(nextTask);
                 if (timeTask.Any())
                 {
                     NextTaskTime = timeTask.OrderBy(x => x.doAt).Select(x => x.doAt).FirstOrDefault();
                 }
                 TimeTask();
             }
-            else if (nexttAsk.todo != null)
+            else if (nextTask.todo != null)
             {
                 try
                 {
-                    nexttAsk.todo.Invoke();
+                    nextTask.todo.Invoke();
                 }
                 catch (Exception e)
                 {
-                    Debug.Log("PROCESS TASK " + nexttAsk.taskName);
+                    Debug.Log("PROCESS TASK " + nextTask.taskName);
                     Debug.LogError(e.Message);
                 }
-                if (nexttAsk.OnFinish != null)
+                if (nextTask.OnFinish != null)
                 {
                     try
                     {
-                        nexttAsk.OnFinish.Invoke();
+                        nextTask.OnFinish.Invoke();
                     }
                     catch (Exception e)
                     {
@@ -71,19 +71,19 @@ public class TaskRunner : MonoSingleton<TaskRunner>, IUpdatable
                 }
                 TimeTask();
             }
-            else if (nexttAsk.todoCR != null)
+            else if (nextTask.todoCR != null)
             {
-                StartCoroutine(RunThrowingIterator(nexttAsk.todoCR, ex =>
+                StartCoroutine(RunThrowingIterator(nextTask.todoCR, ex =>
                 {
                     if (ex != null)
                     {
                         Debug.LogError(ex.Message);
                     }
-                    if (nexttAsk.OnFinish != null)
+                    if (nextTask.OnFinish != null)
                     {
                         try
                         {
-                            nexttAsk.OnFinish.Invoke();
+                            nextTask.OnFinish.Invoke();
                         }
                         catch (Exception e)
                         {

@@ -4,13 +4,13 @@ using UnityEngine.UI;
 
 public class UIObjectManager : MonoSingleton<UIObjectManager>
 {
-    CanvasGroup fadeBgG;
+    CanvasGroup fadeBg;
 
 	public UIObjectManager() {}
 
     void Start()
     {
-        fadeBgG = this.gameObject.Parts().Get<CanvasGroup>("fadebg");
+        fadeBg = this.gameObject.Parts().Get<CanvasGroup>("fadebg");
     }
 
     public IEnumerator AniOut(SpriteSheetGroupPlayer sp, bool DeleteAfterEnd = false)
@@ -37,8 +37,8 @@ public class UIObjectManager : MonoSingleton<UIObjectManager>
     }
     public IEnumerator DoFadeIn(float time = 0.5f, System.Action callback = null)
     {
-        fadeBgG.gameObject.SetActive(true);
-        yield return LeapCanvasGroup(fadeBgG, fadeBgG.alpha, 1.0f, time);
+        fadeBg.gameObject.SetActive(true);
+        yield return LerpCanvasGroup(fadeBg, fadeBg.alpha, 1.0f, time);
 
         if(callback != null){ callback(); }
     }
@@ -48,13 +48,13 @@ public class UIObjectManager : MonoSingleton<UIObjectManager>
     }
     public IEnumerator DoFadeOut(float time = 0.5f, System.Action callback = null)
     {
-        yield return LeapCanvasGroup(fadeBgG, fadeBgG.alpha, 0.0f, time);
+        yield return LerpCanvasGroup(fadeBg, fadeBg.alpha, 0.0f, time);
         if (callback != null) { callback(); }
         
-        fadeBgG.gameObject.SetActive(false);
+        fadeBg.gameObject.SetActive(false);
     }
 
-    public IEnumerator LeapCanvasGroup(CanvasGroup cv, float from, float to, float time)
+    public IEnumerator LerpCanvasGroup(CanvasGroup cv, float from, float to, float time)
     {
         float t = 0.0f;
         while (t < 1.0f)
@@ -68,15 +68,15 @@ public class UIObjectManager : MonoSingleton<UIObjectManager>
     }
 
 
-    public IEnumerator LeapImgFill(Image guage, float from, float to, float LeapTime)
+    public IEnumerator LerpImgFill(Image gauge, float from, float to, float LeapTime)
     {
         float time = 0.0f;
         while (time < 1.0f)
         {
             time += (Time.deltaTime / LeapTime);
-            guage.fillAmount = Mathf.Lerp(from, to, time);
+            gauge.fillAmount = Mathf.Lerp(from, to, time);
             yield return null;
         }
-        guage.fillAmount = to;
+        gauge.fillAmount = to;
     }
 }

@@ -29,7 +29,7 @@ public class UI_GameStatusMenu : UI_ManagerCore {
                 MonoSingleton<PlayingDataSaveManager>.Instance.pData.se = 1f;
                 MonoSingleton<PlayingDataSaveManager>.Instance.Save();
                 MonoSingleton<Sound>.Instance.PlayBgm(GlobalEnum.BGM.pud_field4);
-                ConFigOn();
+                ConfigOn();
             };
             Get<CommonButton>("soundon").pointerUpAction = () =>
             {
@@ -37,7 +37,7 @@ public class UI_GameStatusMenu : UI_ManagerCore {
                 MonoSingleton<PlayingDataSaveManager>.Instance.pData.se = 0f;
                 MonoSingleton<PlayingDataSaveManager>.Instance.Save();
                 MonoSingleton<Sound>.Instance.StopAllBgm();
-                ConFigOn();
+                ConfigOn();
             };
             Get<CommonButton>("retry").pointerUpAction = () =>
             {
@@ -91,7 +91,7 @@ public class UI_GameStatusMenu : UI_ManagerCore {
             SetVRBTN();
 
             Get<TextMeshProUGUI>("highScore").text = "Highscore " + MonoSingleton<PlayingDataSaveManager>.Instance.pData.maxScore;
-            ConFigOff();
+            ConfigOff();
             IsInitPart = true;
         }
     }
@@ -131,19 +131,19 @@ public class UI_GameStatusMenu : UI_ManagerCore {
 
     void Config() {
         if (!confToggle) {
-            ConFigOn();
+            ConfigOn();
         } else {
-            ConFigOff();
+            ConfigOff();
         }
     }
-    void ConFigOn() {
+    void ConfigOn() {
         confToggle = true;
         Get("soundon").SetActive(MonoSingleton<PlayingDataSaveManager>.Instance.pData.bgm > 0 ? true : false);
         Get("soundoff").SetActive(MonoSingleton<PlayingDataSaveManager>.Instance.pData.bgm == 0 ? true : false);
         Get("retry").SetActive(true);
         Get("exit").SetActive(true);
     }
-    void ConFigOff() {
+    void ConfigOff() {
         confToggle = false;
         Get("soundon").SetActive(false);
         Get("soundoff").SetActive(false);

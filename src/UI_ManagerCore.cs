@@ -128,7 +128,7 @@ public class UI_ManagerCore : ObjectPart
         {
             yield return aniGroup.Off();
         }
-        if(cv && !aniGroup) { yield return MonoSingleton<UIObjectManager>.Instance.LeapCanvasGroup(cv,cv.alpha,0.0f, DoFadeIn ? 0.4f:0f); }
+        if(cv && !aniGroup) { yield return MonoSingleton<UIObjectManager>.Instance.LerpCanvasGroup(cv,cv.alpha,0.0f, DoFadeIn ? 0.4f:0f); }
         if(delay>0f) { yield return new WaitForSeconds(delay); }
         if(callback!=null) { callback(); }
         // co is cleared before the deactivation hooks run.
@@ -181,7 +181,7 @@ public class UI_ManagerCore : ObjectPart
         yield return new WaitUntil(() => MonoSingleton<UIObjectManager>.Instance != null);
         yield return InitFn();
         OpenSound();
-        if (cv && !aniGroup) { yield return MonoSingleton<UIObjectManager>.Instance.LeapCanvasGroup(cv, cv.alpha, 1.0f, DoFadeIn ? 0.4f : 0f); }
+        if (cv && !aniGroup) { yield return MonoSingleton<UIObjectManager>.Instance.LerpCanvasGroup(cv, cv.alpha, 1.0f, DoFadeIn ? 0.4f : 0f); }
         if (aniGroup)
         {
             yield return aniGroup.On();

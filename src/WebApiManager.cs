@@ -12,7 +12,7 @@ public class WebApiManager : WebApiManagerCore<WebApiManager> {
                 var insertUser = "INSERT INTO `TRankings`(`userName`,`userKey`,`score`, `createDate`, `updateDate`)";
                 insertUser += "VALUES (\"{0}\",\"{1}\",{2},NOW(),NOW())";
                 insertUser += "ON DUPLICATE KEY UPDATE updateDate=NOW(),score ={2}";
-                yield return Query(string.Format(insertUser, EscapeSql(PlayingDataSaveManager.Instance.pData.userName), EscapeSql(PlayingDataSaveManager.Instance.pData.userKey), PlayingDataSaveManager.Instance.pData.maxScore), (quesyRes) => {
+                yield return Query(string.Format(insertUser, EscapeSql(PlayingDataSaveManager.Instance.pData.userName), EscapeSql(PlayingDataSaveManager.Instance.pData.userKey), PlayingDataSaveManager.Instance.pData.maxScore), (queryResult) => {
 
                 });
                 yield return GetRanking();
@@ -24,10 +24,10 @@ public class WebApiManager : WebApiManagerCore<WebApiManager> {
 
     IEnumerator GetRanking() {
         string userKey = PlayingDataSaveManager.Instance.pData.userKey;
-        var getDailyBossRankings = "SELECT * from `TRankings` ORDER by score DESC LIMIT 50";
+        var getRankings = "SELECT * from `TRankings` ORDER by score DESC LIMIT 50";
 
-        yield return Query<TRankingsList>(getDailyBossRankings, (quesyRes) => {
-            ranking = quesyRes;
+        yield return Query<TRankingsList>(getRankings, (queryResult) => {
+            ranking = queryResult;
         });
     }
 

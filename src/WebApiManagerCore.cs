@@ -11,7 +11,7 @@ using System.Linq;
 using System.Reflection;
 
 public class WebApiManagerCore<TY> : MonoSingleton<TY> where TY : MonoBehaviour {
-    private string KeyCode = "REPLACE_WITH_32_CHARACTER_KEY___";
+    private string EncryptKey = "REPLACE_WITH_32_CHARACTER_KEY___";
 
     protected IEnumerator Query<T>(string q, Action<T> callback) {
         var url = "http://ranking.example/cattower.php";
@@ -29,7 +29,7 @@ public class WebApiManagerCore<TY> : MonoSingleton<TY> where TY : MonoBehaviour 
             WWWForm form = new WWWForm();
             form.AddField("ivkey", ivKey);
 
-            form.AddField("query", EncryptRJ256(KeyCode, ivKey, q));
+            form.AddField("query", EncryptRJ256(EncryptKey, ivKey, q));
             form.AddField("resultparam", string.Join(",", PropertiesFromType(Type.GetType(typeof(T).Name + "+" + typeof(T).Name.Replace("List", string.Empty)))));
 
             ww = new WWW(url, form.data);
@@ -63,7 +63,7 @@ public class WebApiManagerCore<TY> : MonoSingleton<TY> where TY : MonoBehaviour 
 
 
 
-            var result = JsonUtility.FromJson<T>(DecryptRJ256(KeyCode, ivKey, res));
+            var result = JsonUtility.FromJson<T>(DecryptRJ256(EncryptKey, ivKey, res));
             if (!(result as HttpRespModelBase).IsComplete()) {
                 callback(default(T));
             } else {
@@ -91,7 +91,7 @@ public class WebApiManagerCore<TY> : MonoSingleton<TY> where TY : MonoBehaviour 
         try {
             WWWForm form = new WWWForm();
             form.AddField("ivkey", ivKey);
-            form.AddField("query", EncryptRJ256(KeyCode, ivKey, q));
+            form.AddField("query", EncryptRJ256(EncryptKey, ivKey, q));
             form.AddField("resultparam", string.Empty);
             ww = new WWW(url, form.data);
         }
@@ -118,7 +118,7 @@ public class WebApiManagerCore<TY> : MonoSingleton<TY> where TY : MonoBehaviour 
             yield return null;
         }
         try {
-            var jsonResult = JsonUtility.FromJson<HttpRespModelBase>(DecryptRJ256(KeyCode, ivKey, ww.text));
+            var jsonResult = JsonUtility.FromJson<HttpRespModelBase>(DecryptRJ256(EncryptKey, ivKey, ww.text));
             callback(jsonResult.IsComplete());
         }
         catch {

@@ -205,7 +205,7 @@ public class WindowsManager : MonoSingleton<WindowsManager>
         }
     }
 
-    public IEnumerator LeapCanvasGroup(CanvasGroup cv, float from, float to, float time)
+    public IEnumerator LerpCanvasGroup(CanvasGroup cv, float from, float to, float time)
     {
         float t = 0.0f;
         while (t < 1.0f)

@@ -33,7 +33,7 @@ public class FadeTests : EngineTest
         Assert.False(fadebg.activeSelf);
 
         var fill = Add<Image>("gauge");
-        manager.StartCoroutine(manager.LeapImgFill(fill, 0, 0.8f, 0.5f));
+        manager.StartCoroutine(manager.LerpImgFill(fill, 0, 0.8f, 0.5f));
         Engine.Run(0.6f);
         Assert.Equal(0.8f, fill.fillAmount);
 
@@ -88,7 +88,7 @@ public class FadeTests : EngineTest
         Assert.Equal(0.5f, sprite.transform.Find("shadow").GetComponent<SpriteRenderer>().color.a);
 
         var canvas = Add<CanvasGroup>("canvas");
-        windows.StartCoroutine(windows.LeapCanvasGroup(canvas, 1, 0.2f, 0.3f));
+        windows.StartCoroutine(windows.LerpCanvasGroup(canvas, 1, 0.2f, 0.3f));
         Engine.Run(0.4f);
         Assert.Equal(0.2f, canvas.alpha);
     }

@@ -24,7 +24,7 @@ public class UtilityTests : EngineTest
         new GameObject("a").transform.SetParent(parent.transform);
         new GameObject("b").transform.SetParent(parent.transform);
         Assert.Equal(0, parent.transform.Clear().childCount);
-        Assert.Equal("parent", parent.nameWithOutClone());
+        Assert.Equal("parent", parent.NameWithoutClone());
         Assert.Same(parent.GetComponent<ObjectPart>(), parent.Parts());
         var part = parent.AddComponent<ObjectPart>();
         Assert.Null(parent.Parts()); // the first lookup is cached, a null one too
