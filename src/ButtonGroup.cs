@@ -85,7 +85,7 @@ public class ButtonGroup : MonoBehaviour
 		var comps = transform.GetComponentsInChildren<CommonButton>();
 		if (comps != null && comps.Any())
 		{
-			buttons = comps.ToList().Where(x => !x.transform.Equals(transform) && (!x.ParentControlOnly || (x.ParentControlOnly && x.transform.parent.Equals(transform)))).ToArray();
+			buttons = comps.Where(x => !x.transform.Equals(transform) && (!x.ParentControlOnly || (x.ParentControlOnly && x.transform.parent.Equals(transform)))).ToArray();
 			foreach (var r in buttons)
 			{
 				r.ControlByGroup = true;

@@ -46,7 +46,7 @@ public class DefineUI
         }
         else
         {
-            str = string.Format("{0:N0}/{1:N0}", curr, max); ;
+            str = string.Format("{0:N0}/{1:N0}", curr, max);
         }
 
         return str;

@@ -92,7 +92,7 @@ public class DeployMonsterManager : MonoSingleton<DeployMonsterManager>
                     MonoSingleton<AdsManager>.Instance.ShowAds(
                         () =>
                         {
-                            iceCount = (int_)((int)iceCount + (int)maxCount * 10);
+                            iceCount = (int)iceCount + (int)maxCount * 10;
                             SetCountText();
                         });
                 },
@@ -115,7 +115,7 @@ public class DeployMonsterManager : MonoSingleton<DeployMonsterManager>
         isDeploAble = false;
         Height_ = 0;
         MaxHeight_ = 0;
-        iceCount = (int_)0;
+        iceCount = 0;
         CurrentStack_ = 0;
         SetCountText();
         // The callback runs only after all three pieces are tagged stackobj, so the first playable
@@ -149,7 +149,7 @@ public class DeployMonsterManager : MonoSingleton<DeployMonsterManager>
                 // the piece becomes glue; the blue button tint marks it.
                 if ((int)iceCount >= maxCount)
                 {
-                    iceCount = (int_)((int)iceCount - (int)maxCount);
+                    iceCount = (int)iceCount - (int)maxCount;
                     btnImg.color = new Color(0, 0, 1);
                     currentMonster.gameObject.GetComponent<Monster>().isGlue = true;
                     ice.gameObject.SetActive(true);
@@ -177,7 +177,7 @@ public class DeployMonsterManager : MonoSingleton<DeployMonsterManager>
     {
         // NextMonster must have prepared NextDrop first; this flag stops a second deploy before
         // DelaySet finishes.
-        if (!MonoSingleton<DeployMonsterManager>.Instance.isDeploAble)
+        if (!isDeploAble)
         {
             return;
         }
@@ -201,7 +201,7 @@ public class DeployMonsterManager : MonoSingleton<DeployMonsterManager>
         // raised further.
         if ((int)iceCount < maxCount)
         {
-            iceCount = (int_)((int)iceCount + 1);
+            iceCount = (int)iceCount + 1;
         }
         SetCountText();
         // DragDrop snaps the piece under the pointer and drags it until release.

@@ -71,9 +71,8 @@ public class DragDrop : MonoBehaviour, IUpdatable
         CorutineManager.RemoveUpdatable(this);
     }
 
-    public IEnumerator DirectDropCore(Rigidbody2D obj)
+    public IEnumerator DirectDropCore(Rigidbody2D m)
     {
-        Rigidbody2D m = obj;
         // Spawns 20 units above the pile at an x from ExClass.Random(3f, -3f); the 0.3 second wait
         // gives the piece time to start falling.
         m.transform.position = new Vector3(ExClass.Random(3f, -3f), MonoSingleton<DeployMonsterManager>.Instance.CurrentHeight + 20f, monsterDepth);

@@ -6,7 +6,7 @@ using UnityEngine;
 public class EncryptHelper : Singleton<EncryptHelper>
 {
     readonly string EncryptKey = "YOUR_32_BYTE_ENCRYPTION_KEY_HERE";
-    readonly string PasswordChars = "YOUR_16_BYTE_IV_";
+    readonly string EncryptIv = "YOUR_16_BYTE_IV_";
 
     public string EncryptAesBase64(string json)
     {
@@ -49,7 +49,7 @@ public class EncryptHelper : Singleton<EncryptHelper>
             crypto.BlockSize = 128;
 
             var keyBytes = Encoding.UTF8.GetBytes(EncryptKey);
-            var ivBytes = Encoding.UTF8.GetBytes(PasswordChars);
+            var ivBytes = Encoding.UTF8.GetBytes(EncryptIv);
             using (var encryptor = crypto.CreateEncryptor(keyBytes, ivBytes))
             {
                 using (var ms = new MemoryStream())
@@ -76,7 +76,7 @@ public class EncryptHelper : Singleton<EncryptHelper>
             crypto.BlockSize = 128;
 
             var keyBytes = Encoding.UTF8.GetBytes(EncryptKey);
-            var ivBytes = Encoding.UTF8.GetBytes(PasswordChars);
+            var ivBytes = Encoding.UTF8.GetBytes(EncryptIv);
             using (var decryptor = crypto.CreateDecryptor(keyBytes, ivBytes))
             {
                 using (var ms = new MemoryStream(src))

@@ -130,7 +130,6 @@ public static class ExClass
         {
             for (int i = 0; i < obj.Length; i++)
                 obj[i] = null;
-            obj = null;
         }
     }
 

@@ -64,7 +64,6 @@ public class InternetStatus : MonoSingleton<InternetStatus> {
             IsUseInternetTime_ = false;
             yield return null;
 
-            bool isUsingFreeServer = false;
             if (IsOnline) {
                 // The servers are asked on a worker thread, so frames go on while they answer.
                 var freeTimeTask = System.Threading.Tasks.Task.Run(() => FreeServerDateTime);
@@ -74,7 +73,6 @@ public class InternetStatus : MonoSingleton<InternetStatus> {
                     internetTime_ = freeTime.Value;
                     lastInitTime = Time.realtimeSinceStartup;
                     IsUseInternetTime_ = true;
-                    isUsingFreeServer = true;
                 }
 
 

@@ -13,11 +13,11 @@ public class MonsterData : ScriptableObject
     [System.Serializable]
     public class MonsterDatabase
     {
-        public System.Int32 id;
+        public int id;
         public Monster monster;
         public GlobalEnum.SE_ATK dropSound = GlobalEnum.SE_ATK.atk_cat_1;
         public float scale = 1;
         public float scaleTo = 1;
-        public System.Int32 appearRate = 100;
+        public int appearRate = 100;
     }
 }

@@ -97,8 +97,7 @@ public class ObjectAnimation : MonoBehaviour, IUIPlayableObject
         // 自身も含んでる可能性が高いのでparentからやる
         if (transform.parent!= null)
         {
-            SpriteSheetGroupPlayer sp = transform.parent.GetComponentInParent<SpriteSheetGroupPlayer>();
-            if (sp != null) { return sp; }
+            return transform.parent.GetComponentInParent<SpriteSheetGroupPlayer>();
         }
         return null;
     }
@@ -391,7 +390,7 @@ public class ObjectAnimation : MonoBehaviour, IUIPlayableObject
         float t = 1.0f;
         if (IsReverse) { t = 1.0f - t; }
         if (DoScale) { s = scale.Evaluate(t); transform.localScale = new Vector3(ScaleX ? s : bufferScale, ScaleY ? s : bufferScale, s); }
-        if (DoFade && (bool)CvG) { f = fade.Evaluate(t); CvG.alpha = f; }
+        if (DoFade && CvG) { f = fade.Evaluate(t); CvG.alpha = f; }
         if (DoImgFill) { imgf = imgFill.Evaluate(t); Img.fillAmount = imgf; }
         if (DoRotate) { transform.eulerAngles = Vector3.Lerp(bufferRotation, rotateVector, rotateCurve.Evaluate(t)); }
         if (DoTranslate) { transform.localPosition = Vector3.Lerp(bufferPosition, CalTargetVector, translateCurve.Evaluate(t)); }

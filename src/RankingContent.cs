@@ -28,12 +28,12 @@ public class RankingContent : ObjectPart
         yield return new WaitUntil(() => { return data_ != null;  });
 
         Get<TextMeshProUGUI>("rank").text = rank_==0  ? "YOU": rank_ + "";
-        Get<Text>("name").text = ((data_.userName));
+        Get<Text>("name").text = data_.userName;
         if (MonoSingleton<PlayingDataSaveManager>.Instance.pData.userKey.Equals(data_.userKey))
         {
             Get("mybg").SetActive(true);
         }
-        Get<TextMeshProUGUI>("score").text = $"{data_.score}"; ;
+        Get<TextMeshProUGUI>("score").text = $"{data_.score}";
 
         Get("icon1").SetActive(rank_ == 1);
         Get("icon2").SetActive(rank_ == 2);

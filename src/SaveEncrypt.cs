@@ -6,7 +6,7 @@
  * and runs the steps backwards. The key is fixed for the class, so only the IV differs between
  * saves, and the IV is stored in the file beside the data.
  */
-using cryptography = System.Security.Cryptography;
+using System.Security.Cryptography;
 using System.IO;
 using System.Text;
 using UnityEngine;
@@ -103,11 +103,11 @@ public class SaveEncrypt
         }
         string json;
 
-        string sub = System.Text.Encoding.UTF8.GetString(ivBuffer);
-        string str = System.Text.Encoding.UTF8.GetString(jsonBuffer);
+        string iv = System.Text.Encoding.UTF8.GetString(ivBuffer);
+        string base64 = System.Text.Encoding.UTF8.GetString(jsonBuffer);
 
         // AES
-        DecryptAesBase64(str, sub, out json);
+        DecryptAesBase64(base64, iv, out json);
 
         return json;
     }
@@ -136,21 +136,21 @@ public class SaveEncrypt
         iv = CreatePassword(EncryptPasswordCount);
         dst = null;
 
-        using (var aes = new cryptography::RijndaelManaged())
+        using (var aes = new RijndaelManaged())
         {
-            aes.Padding = cryptography::PaddingMode.PKCS7;
-            aes.Mode = cryptography::CipherMode.CBC;
+            aes.Padding = PaddingMode.PKCS7;
+            aes.Mode = CipherMode.CBC;
             aes.KeySize = 256;
             aes.BlockSize = 128;
 
-            byte[] pwBuf = System.Text.Encoding.UTF8.GetBytes(EncryptKey);
+            byte[] keyBuf = System.Text.Encoding.UTF8.GetBytes(EncryptKey);
             byte[] ivBuf = System.Text.Encoding.UTF8.GetBytes(iv);
 
-            using (var encryptor = aes.CreateEncryptor(pwBuf, ivBuf))
+            using (var encryptor = aes.CreateEncryptor(keyBuf, ivBuf))
             {
                 using (var ms = new System.IO.MemoryStream())
                 {
-                    using (var cs = new cryptography::CryptoStream(ms, encryptor, cryptography::CryptoStreamMode.Write))
+                    using (var cs = new CryptoStream(ms, encryptor, CryptoStreamMode.Write))
                     {
                         cs.Write(src, 0, src.Length);
                         // FlushFinalBlock writes the PKCS7 padding block, so the stream is
@@ -169,21 +169,21 @@ public class SaveEncrypt
         // any bytes past the decrypted text stay zero and are later trimmed as null characters.
         dst = new byte[src.Length];
 
-        using (var aes = new cryptography::RijndaelManaged())
+        using (var aes = new RijndaelManaged())
         {
-            aes.Padding = cryptography::PaddingMode.PKCS7;
-            aes.Mode = cryptography::CipherMode.CBC;
+            aes.Padding = PaddingMode.PKCS7;
+            aes.Mode = CipherMode.CBC;
             aes.KeySize = 256;
             aes.BlockSize = 128;
 
-            byte[] pwBuf = System.Text.Encoding.UTF8.GetBytes(EncryptKey);
+            byte[] keyBuf = System.Text.Encoding.UTF8.GetBytes(EncryptKey);
             byte[] ivBuf = System.Text.Encoding.UTF8.GetBytes(iv);
 
-            using (var decryptor = aes.CreateDecryptor(pwBuf, ivBuf))
+            using (var decryptor = aes.CreateDecryptor(keyBuf, ivBuf))
             {
                 using (var ms = new System.IO.MemoryStream(src))
                 {
-                    using (var cs = new cryptography::CryptoStream(ms, decryptor, cryptography::CryptoStreamMode.Read))
+                    using (var cs = new CryptoStream(ms, decryptor, CryptoStreamMode.Read))
                     {
                         cs.Read(dst, 0, dst.Length);
                     }
@@ -201,7 +201,7 @@ public class SaveEncrypt
     {
         StringBuilder sb = new StringBuilder(count);
         byte[] buf = new byte[4];
-        using (var rng = cryptography::RandomNumberGenerator.Create())
+        using (var rng = RandomNumberGenerator.Create())
         {
             for (int i = count - 1; i >= 0; --i)
             {

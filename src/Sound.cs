@@ -28,9 +28,8 @@ public class Sound : SoundCore<Sound>
         foreach (var item in System.Enum.GetValues(typeof(SE_ATK)))
         {
             // Each clip is registered under its bare enum value, with a path made from the group's
-            // folder and the lowercased member name; SE_ATK skips value 0 while the other groups
-            // skip NONE.
-            if ((int)item != 0)
+            // folder and the lowercased member name; every group skips NONE.
+            if ((SE_ATK)item != SE_ATK.NONE)
                 LoadResource((int)item, @"se_atk/" + item.ToString().ToLower(), eSoundType.SE);
         }
         foreach (var item in System.Enum.GetValues(typeof(SE_GAME)))
@@ -115,7 +114,7 @@ public class Sound : SoundCore<Sound>
                 if (loadResources.ContainsKey((int)item))
                     loadResources.Remove((int)item);
             }
-            LoadResource((int)bgm, "" + bgm.ToString(), eSoundType.BGM);
+            LoadResource((int)bgm, bgm.ToString(), eSoundType.BGM);
             PlayBgm_(bgm, vol);
         }
     }

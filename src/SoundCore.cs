@@ -77,7 +77,7 @@ public class SoundCore<T> : MonoSingleton<T> where T : MonoBehaviour
         List<SoundPlayer> tmp = null;
 
         //初期設定
-        soundTrack = new List<SoundPlayer>[3];
+        soundTrack = new List<SoundPlayer>[(int)eSoundType.MAX];
         soundTrack[(byte)eSoundType.SE]  = new List<SoundPlayer>();
         soundTrack[(byte)eSoundType.BGM] = new List<SoundPlayer>();
         soundTrack[(byte)eSoundType.AMB] = new List<SoundPlayer>();
@@ -128,8 +128,7 @@ public class SoundCore<T> : MonoSingleton<T> where T : MonoBehaviour
     }
     SoundPlayer FindByKey(eSoundType type, int key)
     {
-        List<SoundPlayer> soundTrack_tmp = soundTrack[(int)type];
-        return soundTrack_tmp.Where(x => x.key == key).FirstOrDefault();
+        return soundTrack[(int)type].Where(x => x.key == key).FirstOrDefault();
     }
     List<SoundPlayer> FindByType(eSoundType type)
     {
@@ -301,7 +300,7 @@ public class SoundCore<T> : MonoSingleton<T> where T : MonoBehaviour
                 //初めて鳴らすというか新規発生ならPlayメソッド呼ぶ	
                 if(isAmbNew == true)
                 {
-                    playerSP.Play((SoundData)data, (volume * calSound), pitch);
+                    playerSP.Play(data, (volume * calSound), pitch);
                 }
                 else
                 {
@@ -344,7 +343,7 @@ public class SoundCore<T> : MonoSingleton<T> where T : MonoBehaviour
                     break;
             }
 
-            playerSP.Play((SoundData)loadResources[key], volume * calSound, pitch);
+            playerSP.Play(loadResources[key], volume * calSound, pitch);
         }
         return playerSP;
     }
@@ -404,9 +403,7 @@ public class SoundCore<T> : MonoSingleton<T> where T : MonoBehaviour
         StopAllBgm ();
         CurrentBGM = key;
         
-        float bgmValue = volume;
-
-        result = Play(eSoundType.BGM, (int)key, bgmValue, volume);
+        result = Play(eSoundType.BGM, (int)key, volume, volume);
         if (result == null) CurrentBGM = GlobalEnum.BGM.NONE;
 
         return result;
@@ -421,7 +418,7 @@ public class SoundCore<T> : MonoSingleton<T> where T : MonoBehaviour
             bgmValue = volume = 0;
             return result;
         }
-        result = (Play(eSoundType.BGM, key, bgmValue, volume) != null) ? true : false;
+        result = Play(eSoundType.BGM, key, bgmValue, volume) != null;
 
         if (result)
         {

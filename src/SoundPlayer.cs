@@ -86,4 +86,4 @@ public abstract class SoundPlayer : MonoBehaviour {
     /// フェードイン
     /// </summary>
     public abstract void fadeIn(float fadeSpeedRate = 2.0f);
-};
+}

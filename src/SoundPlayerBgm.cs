@@ -133,4 +133,4 @@ public class SoundPlayerBgm : SoundPlayer {
     {
         isPlaying = false;
     }
-};
+}

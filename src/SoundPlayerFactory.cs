@@ -7,9 +7,7 @@ public class SoundPlayerFactory {
 	public static SoundPlayer Create(GameObject root,eSoundType type)
 	{
         SoundPlayer p = null;
-        GameObject worker = null;
-
-		worker = new GameObject();
+        GameObject worker = new GameObject();
         worker.transform.parent       = root.transform;
         worker.transform.position     = Vector3.zero;
         worker.transform.localScale   = Vector3.one;
@@ -39,4 +37,4 @@ public class SoundPlayerFactory {
 		return p;
 	}
 
-};
+}

@@ -48,12 +48,7 @@ public class SpriteSheetPlayer : MonoBehaviour, IUIPlayableObject
     {
         // GetComponentInParent also checks this object, so a group on the same object counts as
         // the owner.
-        SpriteSheetGroupPlayer sp = this.gameObject.GetComponentInParent<SpriteSheetGroupPlayer>();
-        if (sp != null)
-        {
-            return sp;
-        }
-        return null;
+        return this.gameObject.GetComponentInParent<SpriteSheetGroupPlayer>();
     }
 
     public void Play()
@@ -82,7 +77,7 @@ public class SpriteSheetPlayer : MonoBehaviour, IUIPlayableObject
                 // Lerp clamps t and the cast truncates. Example: with 10 sprites and t = 0.5 the
                 // index is 4; index 9 comes only when t reaches 1, which is why the last frame is
                 // set again after the loop.
-                currentIndex = (int)Mathf.Lerp(0, (float)(spriteList.Length - 1), t);
+                currentIndex = (int)Mathf.Lerp(0, spriteList.Length - 1, t);
                 if (myImage) { myImage.sprite = spriteList[currentIndex]; }
                 if (mySpriteRenderer) { mySpriteRenderer.sprite = spriteList[currentIndex]; }
                 yield return null;
@@ -99,7 +94,7 @@ public class SpriteSheetPlayer : MonoBehaviour, IUIPlayableObject
                 {
                     t += Time.unscaledDeltaTime / animationTime;
                     if (!this.gameObject) { yield break; }
-                    currentIndex = (int)Mathf.Lerp((float)(spriteList.Length - 1), 0, t);
+                    currentIndex = (int)Mathf.Lerp(spriteList.Length - 1, 0, t);
                     if (myImage) { myImage.sprite = spriteList[currentIndex]; }
                     if (mySpriteRenderer) { mySpriteRenderer.sprite = spriteList[currentIndex]; }
                     yield return null;

@@ -195,9 +195,6 @@ public class TaskRunner : MonoSingleton<TaskRunner>, IUpdatable
             ThrottleFirst[uniqueKey] = Time.time + time;
             AsyncTask(todo);
         }
-        else
-        {
-        }
     }
 
     public void ThrottleFirstTask(IEnumerator todo, float time, int uniqueKey)
@@ -210,9 +207,6 @@ public class TaskRunner : MonoSingleton<TaskRunner>, IUpdatable
         {
             ThrottleFirst[uniqueKey] = Time.time + time;
             AsyncTask(todo);
-        }
-        else
-        {
         }
     }
 
@@ -229,9 +223,6 @@ public class TaskRunner : MonoSingleton<TaskRunner>, IUpdatable
             ThrottleFirst[uniqueKey] = Time.time + time;
             AsyncTask(todo, (Time.time + time));
         }
-        else
-        {
-        }
     }
 
     public void ThrottleLastTask(IEnumerator todo, float time, int uniqueKey)
@@ -244,9 +235,6 @@ public class TaskRunner : MonoSingleton<TaskRunner>, IUpdatable
         {
             ThrottleFirst[uniqueKey] = Time.time + time;
             AsyncTask(todo, (Time.time + time));
-        }
-        else
-        {
         }
     }
 

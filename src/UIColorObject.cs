@@ -71,17 +71,16 @@ public class UIColorObject
             Image img = typeof(T).Equals(typeof(Image)) ? gameObject.GetComponent<Image>() : null;
             TextMeshProUGUI txt = typeof(T).Equals(typeof(TextMeshProUGUI)) ? gameObject.GetComponent<TextMeshProUGUI>() : null;
 
-            Color toColor = c;
             if (img != null || txt != null)
             {
                 if(img != null)
                 {
-                    img.color = toColor;
+                    img.color = c;
                 }
 
                 if(txt != null)
                 {
-                    txt.color = toColor;
+                    txt.color = c;
                 }
             }
         }

@@ -6,8 +6,6 @@ public class UIObjectManager : MonoSingleton<UIObjectManager>
 {
     CanvasGroup fadeBg;
 
-	public UIObjectManager() {}
-
     void Start()
     {
         fadeBg = this.gameObject.Parts().Get<CanvasGroup>("fadebg");

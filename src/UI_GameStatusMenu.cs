@@ -98,7 +98,7 @@ public class UI_GameStatusMenu : UI_ManagerCore {
 
     public void SetVRBTN()
     {
-        Get("resetCamBtn").SetActive(MonoSingleton<GyroCamera>.Instance.enableGyro && !(MonoSingleton<PlayingDataSaveManager>.Instance.pData.tutorialStep < 1));
+        Get("resetCamBtn").SetActive(MonoSingleton<GyroCamera>.Instance.enableGyro && MonoSingleton<PlayingDataSaveManager>.Instance.pData.tutorialStep >= 1);
         Get<CommonButton>("resetCamBtn").pointerUpAction = () => {
             MonoSingleton<GyroCamera>.Instance.ToggleVr();
         };
@@ -138,8 +138,8 @@ public class UI_GameStatusMenu : UI_ManagerCore {
     }
     void ConfigOn() {
         confToggle = true;
-        Get("soundon").SetActive(MonoSingleton<PlayingDataSaveManager>.Instance.pData.bgm > 0 ? true : false);
-        Get("soundoff").SetActive(MonoSingleton<PlayingDataSaveManager>.Instance.pData.bgm == 0 ? true : false);
+        Get("soundon").SetActive(MonoSingleton<PlayingDataSaveManager>.Instance.pData.bgm > 0);
+        Get("soundoff").SetActive(MonoSingleton<PlayingDataSaveManager>.Instance.pData.bgm == 0);
         Get("retry").SetActive(true);
         Get("exit").SetActive(true);
     }

@@ -37,17 +37,17 @@ public class UI_Ranking : UI_ManagerCore
        
 
         var parent = Get("content").transform;
-        ExClass.Clear(parent.transform);
+        ExClass.Clear(parent);
         if (MonoSingleton<WebApiManager>.Instance.ranking!=null && MonoSingleton<WebApiManager>.Instance.ranking.arrObject != null && MonoSingleton<WebApiManager>.Instance.ranking.arrObject.Any())
         {
-            var ind = 1;
-            var up = MonoSingleton<WebApiManager>.Instance.ranking.arrObject.OrderByDescending(x => x.score);
-            foreach (var main in up)
+            var rank = 1;
+            var sorted = MonoSingleton<WebApiManager>.Instance.ranking.arrObject.OrderByDescending(x => x.score);
+            foreach (var row in sorted)
             {
                 var genObj = Instantiate(Get<RankingContent>("rankcontent"));
                 genObj.transform.SetParent(parent, false);
-                genObj.SetData(main, ind);
-                ind++;
+                genObj.SetData(row, rank);
+                rank++;
               genObj.gameObject.SetActive(true);
              
               
@@ -56,7 +56,7 @@ public class UI_Ranking : UI_ManagerCore
         }
 
         var myparent = Get("mycontent").transform;
-        ExClass.Clear(myparent.transform);
+        ExClass.Clear(myparent);
         var myGenObj = Instantiate(Get<RankingContent>("rankcontent"));
         myGenObj.transform.SetParent(myparent, false);
         myGenObj.SetData();

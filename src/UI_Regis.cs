@@ -36,12 +36,12 @@ public class UI_Regis : UI_ManagerCore
             }
             else
             {
-                MonoSingleton<PlayingDataSaveManager>.Instance.pData.userName = (inp.text);
+                MonoSingleton<PlayingDataSaveManager>.Instance.pData.userName = inp.text;
                 MonoSingleton<PlayingDataSaveManager>.Instance.pData.userKey = RandomString();
                 MonoSingleton<PlayingDataSaveManager>.Instance.Save();
                 Close();
             }
-            ; };
+        };
 
 
         yield return null;

@@ -7,8 +7,6 @@ public class WebApiManager : WebApiManagerCore<WebApiManager> {
     public IEnumerator Logins() {
         if (!string.IsNullOrEmpty(PlayingDataSaveManager.Instance.pData.userKey)) {
             if (InternetStatus.Instance.IsUseInternetTime) {
-                var userKey = PlayingDataSaveManager.Instance.pData.userKey;
-
                 var insertUser = "INSERT INTO `TRankings`(`userName`,`userKey`,`score`, `createDate`, `updateDate`)";
                 insertUser += "VALUES (\"{0}\",\"{1}\",{2},NOW(),NOW())";
                 insertUser += "ON DUPLICATE KEY UPDATE updateDate=NOW(),score ={2}";
@@ -23,7 +21,6 @@ public class WebApiManager : WebApiManagerCore<WebApiManager> {
     }
 
     IEnumerator GetRanking() {
-        string userKey = PlayingDataSaveManager.Instance.pData.userKey;
         var getRankings = "SELECT * from `TRankings` ORDER by score DESC LIMIT 50";
 
         yield return Query<TRankingsList>(getRankings, (queryResult) => {

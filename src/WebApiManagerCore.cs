@@ -141,20 +141,17 @@ public class WebApiManagerCore<TY> : MonoSingleton<TY> where TY : MonoBehaviour 
 
 
     public string[] PropertiesFromType(System.Type type) {
-        List<string> t = type.GetFields().Select(f => f.Name).ToList();
-
-        return t.ToArray();
+        return type.GetFields().Select(f => f.Name).ToArray();
     }
 
     public string DecryptRJ256(string prm_key, string prm_iv, string prm_text_to_decrypt) {
-        string sEncryptedString = prm_text_to_decrypt;
         RijndaelManaged myRijndael = new RijndaelManaged() { Padding = PaddingMode.PKCS7, Mode = CipherMode.CBC, KeySize = 256, BlockSize = 256 };
         byte[] key = System.Text.Encoding.UTF8.GetBytes(prm_key);
         byte[] IV = System.Text.Encoding.UTF8.GetBytes(prm_iv);
 
         ICryptoTransform decryptor = myRijndael.CreateDecryptor(key, IV);
 
-        byte[] sEncrypted = System.Convert.FromBase64String(sEncryptedString);
+        byte[] sEncrypted = System.Convert.FromBase64String(prm_text_to_decrypt);
 
         MemoryStream msDecrypt = new MemoryStream(sEncrypted);
         CryptoStream csDecrypt = new CryptoStream(msDecrypt, decryptor, CryptoStreamMode.Read);
@@ -163,8 +160,6 @@ public class WebApiManagerCore<TY> : MonoSingleton<TY> where TY : MonoBehaviour 
     }
 
     public static string EncryptRJ256(string prm_key, string prm_iv, string prm_text_to_encrypt) {
-        string sToEncrypt = prm_text_to_encrypt;
-
         RijndaelManaged myRijndael = new RijndaelManaged() { Padding = PaddingMode.PKCS7, Mode = CipherMode.CBC, KeySize = 256, BlockSize = 256 };
         byte[] key = System.Text.Encoding.UTF8.GetBytes(prm_key);
         byte[] IV = System.Text.Encoding.UTF8.GetBytes(prm_iv);
@@ -176,7 +171,7 @@ public class WebApiManagerCore<TY> : MonoSingleton<TY> where TY : MonoBehaviour 
         MemoryStream msEncrypt = new MemoryStream();
         CryptoStream csEncrypt = new CryptoStream(msEncrypt, encryptor, CryptoStreamMode.Write);
 
-        toEncrypt = System.Text.Encoding.UTF8.GetBytes(sToEncrypt);
+        toEncrypt = System.Text.Encoding.UTF8.GetBytes(prm_text_to_encrypt);
 
         csEncrypt.Write(toEncrypt, 0, toEncrypt.Length);
         csEncrypt.FlushFinalBlock();

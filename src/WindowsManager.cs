@@ -64,7 +64,6 @@ public class WindowsManager : MonoSingleton<WindowsManager>
         if (deleteAfterEnd)
         {
             Destroy(g);
-            g = null;
         }
         else
         {
@@ -109,7 +108,7 @@ public class WindowsManager : MonoSingleton<WindowsManager>
             a = byte.Parse(hex.Substring(6, 2), NumberStyles.HexNumber);
         }
 
-        return (Color32)new Color32(r, g, b, a);
+        return new Color32(r, g, b, a);
     }
     public void FadeIn(GameObject g, float speed=0.075f, Action action=null)
     {
@@ -124,7 +123,6 @@ public class WindowsManager : MonoSingleton<WindowsManager>
         if(timeout > 0.0f)
         {
             yield return new WaitForSeconds(timeout);
-            timeout = 0.0f;
         }
 
 
