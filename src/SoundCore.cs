@@ -411,14 +411,12 @@ public class SoundCore<T> : MonoSingleton<T> where T : MonoBehaviour
 
     protected bool PlayFadeInBgm_(int key, float volume = 1.0f)
     {
-        float bgmValue = volume;
         bool result    = false ;
         if (SoundCore<T>.soundBgmSwitch == SOUND_VOL_OFF)
         {
-            bgmValue = volume = 0;
             return result;
         }
-        result = Play(eSoundType.BGM, key, bgmValue, volume) != null;
+        result = Play(eSoundType.BGM, key, volume, volume) != null;
 
         if (result)
         {

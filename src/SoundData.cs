@@ -15,23 +15,21 @@ public class SoundData
     {
         try
         {
-            {
-                Object objWk = Resources.Load("Sound/" + path);
+            Object objWk = Resources.Load("Sound/" + path);
 
-                if (objWk)
-                {
-                    data_ = objWk as AudioClip;
-                }
-                else if (type == eSoundType.BGM)
-                {
-                    _path = "sound_pack_" + path.Split('_')[0].ToLower();
-                    _filename = path;
-                }
-                else
-                {
-                    _path = "sound_pack";
-                    _filename = path;
-                }
+            if (objWk)
+            {
+                data_ = objWk as AudioClip;
+            }
+            else if (type == eSoundType.BGM)
+            {
+                _path = "sound_pack_" + path.Split('_')[0].ToLower();
+                _filename = path;
+            }
+            else
+            {
+                _path = "sound_pack";
+                _filename = path;
             }
         }
         catch

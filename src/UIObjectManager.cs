@@ -66,12 +66,12 @@ public class UIObjectManager : MonoSingleton<UIObjectManager>
     }
 
 
-    public IEnumerator LerpImgFill(Image gauge, float from, float to, float LeapTime)
+    public IEnumerator LerpImgFill(Image gauge, float from, float to, float lerpTime)
     {
         float time = 0.0f;
         while (time < 1.0f)
         {
-            time += (Time.deltaTime / LeapTime);
+            time += (Time.deltaTime / lerpTime);
             gauge.fillAmount = Mathf.Lerp(from, to, time);
             yield return null;
         }
